@@ -1,0 +1,31 @@
+using UnityEngine;
+using System;
+
+[AddComponentMenu("GamePlay Systems/MatchZ/Tiles/Attachment Tile")]
+public class AttachmentTile : Tile
+{
+	public void Show(bool bShow = true)
+	{
+		gameObject.SetActive(bShow);
+	}
+
+	public void ChangeAttachmentTile(Type typeDesired, MatchType matchTypeDesired)
+	{
+		TileSet tileSet = MonoSingleton<LevelData>.Instance.GetTileSet();
+		TileSet.ID dpID = TileSet.ID.INVALID;
+
+		if (tileSet.FindTileSetID(typeDesired, matchTypeDesired, out dpID))
+		{
+			tileSet.ChangeTileToType(this, dpID, false);
+			Show();
+		}
+	}
+
+	public void Update()
+	{
+		if (gameObject.activeInHierarchy)
+		{
+			transform.forward = Vector3.forward;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using LansaLix.FileSystem;
+
+namespace LansaLix.FileSystem
+{
+	public class ScoreData
+	{
+		public ScoreData()
+		{
+		}
+
+		public int LevelIndex
+		{
+			get;
+			set;
+		}
+
+		public int Score
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class UISpriteAnimation_LansaLix : MonoBehaviour
+{
+	
+	void Start ()
+	{
+	}
+	
+	void Update ()
+	{
+	}
+}

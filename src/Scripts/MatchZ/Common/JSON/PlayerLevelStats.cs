@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class PlayerLevelStats {
+	public int score;
+
+	public PlayerLevelStats () {
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ActorStateHeroIdle : ActorStateIdle
+{
+    public override void OnStateEnter(LbEventID eventID, LbEventData data)
+    {
+    }
+
+    public override void OnStateUpdate()
+    {
+    }
+
+    public override void OnStateExit(LbEventID eventID, LbEventData data)
+    {
+    }
+};

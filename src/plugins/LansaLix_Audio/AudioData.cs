@@ -1,0 +1,7 @@
+namespace LansaLix.Audio
+{
+    public class AudioData
+    {
+        public string AudioClipFilepath { get; set; }
+    }
+}
