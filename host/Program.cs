@@ -1,0 +1,2 @@
+// Placeholder until the host is written.
+public static class Program { public static int Main() { return 0; } }
