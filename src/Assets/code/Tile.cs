@@ -66,6 +66,8 @@ public class Tile : PathNode, ILbEventListener
 		Unspecified,
 		Horizontal,
 		Vertical,
+		StraightUp,
+		StraightDown,
 	}
 
 	public enum Type
@@ -121,7 +123,10 @@ public class Tile : PathNode, ILbEventListener
 		PwrUpExtraPointsLarge,
 		PwrUpExtraPointsEpic,
 		PwrUpTreasureTile,
-		PwrUpTreasureTileEpic
+		PwrUpTreasureTileEpic,
+		BasicRainbow,
+		BasicLineRainbow,
+		INVALID
 	};
 
 	public static Vector3		svScaleDisabled			= new Vector3(0.01f, 0.01f, 0.01f);

@@ -1312,7 +1312,7 @@ public class BoardManager : MonoBehaviour, ILbEventListener
         return count;
     }
 
-    public int CountMatchedGameTilesInPlay(Tile.Type type = Tile.Type.UNCLASSIFIED, Tile.MatchType matchtype = Tile.MatchType.UNCLASSIFIED)
+    public int CountMatchedGameTilesInPlay(Tile.Type type = Tile.Type.UNTYPED, Tile.MatchType matchtype = Tile.MatchType.UNCLASSIFIED)
     {
         int count = 0;
         for (int col = MonoSingleton<LevelData>.Instance.ColumnVisibleFirst(); col <= MonoSingleton<LevelData>.Instance.ColumnVisibleLast(); ++col)
@@ -1325,7 +1325,7 @@ public class BoardManager : MonoBehaviour, ILbEventListener
                     GameTile gameTile = grid.GetMatchableTile() as GameTile;
                     if (gameTile != null && gameTile.IsInPlay() && gameTile.IsMatched())
                     {
-                        if (type == Tile.Type.UNCLASSIFIED || type == gameTile.mTileType)
+                        if (type == Tile.Type.UNTYPED || type == gameTile.mTileType)
                         {
                             if (matchtype == Tile.MatchType.UNCLASSIFIED || gameTile.GetMatchType() == matchtype)
                             {
@@ -2632,7 +2632,7 @@ public class BoardManager : MonoBehaviour, ILbEventListener
         return false;
     }
 
-    public bool RandomizeGameTileAsBarricade(GameTile gameTile, Tile.Type typeMatch = Tile.Type.UNCLASSIFIED)
+    public bool RandomizeGameTileAsBarricade(GameTile gameTile, Tile.Type typeMatch = Tile.Type.UNTYPED)
     {
         if (typeMatch == Tile.Type.PropBarrier_1)
         {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.Hosting;
+using Debug = UnityEngine.Debug;
 using System.Threading;
 using MapExtensions;
 using Newtonsoft.Json;

@@ -67,7 +67,7 @@ public class ActorStateMoveToPos : ActorState
         }
         else if (LbUtil.ZEROCLAMP(mMoveToPos - moveToPos) != Vector3.zero)
         {
-            if (MonoSingleton<LevelData>.Instance.mPlayMode == LevelData.PlayMode.Arcade)
+            if (MonoSingleton<LevelData>.Instance.mPlayMode == Game.Flow.Realtime)
             {
                 mStepsRemaining = actor.mGridCellsPerMove;
             }

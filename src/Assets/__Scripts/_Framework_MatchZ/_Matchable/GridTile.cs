@@ -698,7 +698,7 @@ public class GridTile : Tile
 				}
 
 				board.ChangeGameTile(result, mDescSnapshot.mStarterGameTileID);
-				board.PutGameTileOnGPos(result, mGPos, isSpawning: true);
+				board.PutGameTileOnGPos(result, mGPos, PutInPlay: true);
 			}
 			break;
 			
@@ -710,7 +710,7 @@ public class GridTile : Tile
 			{
 				result = board.RetrievePooledPropTile();
 				board.ChangeGameTile(result, mDescSnapshot.mDroppedPowerupTileID);
-				board.PutGameTileOnGPos(result, mGPos, isSpawning: true);
+				board.PutGameTileOnGPos(result, mGPos, PutInPlay: true);
 			}
 			break;
 			
@@ -720,7 +720,7 @@ public class GridTile : Tile
 			{
 				result = board.RetrievePooledPropTile();
 				board.ChangeGameTile(result, tilesetID);
-				board.PutGameTileOnGPos(result, mGPos, isSpawning: true);
+				board.PutGameTileOnGPos(result, mGPos, PutInPlay: true);
 			}
 			break;
 			
@@ -730,7 +730,7 @@ public class GridTile : Tile
 			{
 				result = board.RetrievePooledPropTile();
 				board.ChangeGameTile(result, tilesetID);
-				board.PutGameTileOnGPos(result, mGPos, isSpawning: true);
+				board.PutGameTileOnGPos(result, mGPos, PutInPlay: true);
 			}
 			break;
 		}

@@ -170,7 +170,7 @@ public class GameTileStateBase : TileStateBase
         // special - check if is chained then decrement and remain alive
         if (thisTile.IsChained())
         {
-            AudioManager audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
+            LansaLix.Audio.AudioSystem audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
 
             audioMgr.Play("ChainBreak");
 
@@ -338,7 +338,7 @@ public class GameTileStateMoveToPos : GameTileStateBase
             mInterpPos.Set(LbInterp.eType.kITSpring, moveEaseTime, GameControl.Board().TileMoveMinDelta);
         }
 
-        AudioManager audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
+        LansaLix.Audio.AudioSystem audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
 
         audioMgr.Play("TileSlide");
     }
@@ -425,7 +425,7 @@ public class GameTileStateFall : GameTileStateBase
                 thisTile.ClearWorldPositionGoal();
 
                 // play sound
-                AudioManager audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
+                LansaLix.Audio.AudioSystem audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
                 audioMgr.Play("TileDrop");
 
                 // if no deviation on the x axis...

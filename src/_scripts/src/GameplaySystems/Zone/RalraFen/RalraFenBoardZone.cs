@@ -177,7 +177,7 @@ public class RalraFenBoardZone : BoardZone
     /// </summary>
     protected void OnBeginRalraFenPowerup()
     {
-        AudioManager audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
+        LansaLix.Audio.AudioSystem audioMgr = MonoSingleton<AppConfig>.Instance.AudioSystem;
 
         audioMgr.Play("ViperBegin");
         audioMgr.Play("ViperSnakeTime");

@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+///  @class EnemySet
+///  The enemy prefabs a level can spawn, indexed by EnemySet.ID, with their spawn weights.
+///
+[AddComponentMenu("GamePlay Systems/MatchZ/Actors/Enemy Set")]
+public class EnemySet : GameCollection
+{
+    public enum ID
+    {
+        Enemy01 = 0,
+        Enemy02 = 1,
+        Enemy03 = 2,
+        Enemy04 = 3,
+        Enemy05 = 4,
+        Enemy06 = 5,
+        Enemy07 = 6,
+        Enemy08 = 7,
+
+        COUNT,
+        INVALID = int.MaxValue
+    };
+
+    [System.NonSerialized]
+    public static string[]  msEnemySetIDNameList = System.Enum.GetNames(typeof(EnemySet.ID));
+
+    public ActorEnemy[] maEnemyPrefab = new ActorEnemy[(int)ID.COUNT];
+    public int[] maZombieTypeWeight = new int[(int)ID.COUNT];
+
+    protected List<ActorEnemy> mInstances = new List<ActorEnemy>();
+
+    public override bool HasPrefab(int index)
+    {
+        return index >= 0 && index < maEnemyPrefab.Length && maEnemyPrefab[index] != null;
+    }
+
+    public bool FindEnemyTypeSetID(ActorEnemy.EnemyType enemyType, out ID desiredID)
+    {
+        for (int ii=0; ii<(int)ID.COUNT; ++ii)
+        {
+            if (HasPrefab(ii) && maEnemyPrefab[ii].mEnemyType == enemyType)
+            {
+                desiredID = (ID)ii;
+                return (true);
+            }
+        }
+
+        desiredID = ID.INVALID;
+        return (false);
+    }
+
+    public void InitShuffleBagEnemyTypes(ref LbRNGShuffleBag<EnemySet.ID> bagEnemyTypes)
+    {
+        LevelData levelData = MonoSingleton<LevelData>.Instance;
+        int[] weights = levelData.mbCustomizeZombieTypes ? levelData.maZombieTypeWeight : maZombieTypeWeight;
+
+        bagEnemyTypes.Clear();
+        for (int ii=0; ii<(int)ID.COUNT && ii<weights.Length; ++ii)
+        {
+            if (HasPrefab(ii) && weights[ii] > 0)
+            {
+                bagEnemyTypes.Add((ID)ii, weights[ii]);
+            }
+        }
+    }
+
+    public Actor SpawnInstance(ID id, Vector3 pos)
+    {
+        if (!HasPrefab((int)id))
+        {
+            LbUtil.Error("EnemySet '{0}' has no enemy for '{1}'", gameObject.name, id);
+            return (null);
+        }
+
+        GameObject go = LbUtil.AddChild(MonoSingleton<UIController>.Instance.BoardPanel.gameObject, maEnemyPrefab[(int)id].gameObject);
+        ActorEnemy enemy = go.GetComponent<ActorEnemy>();
+        enemy.transform.position = pos;
+        enemy.mEnemySetID = id;
+        mInstances.Add(enemy);
+        enemy.OnSpawned();
+        return (enemy);
+    }
+
+    public void DespawnInstance(ActorEnemy enemy)
+    {
+        if (!mInstances.Remove(enemy))
+        {
+            return;
+        }
+
+        enemy.OnDespawned();
+        enemy.gameObject.SetActive(false);
+        Object.Destroy(enemy.gameObject);
+    }
+
+    public void DespawnAll()
+    {
+        for (int ii=mInstances.Count-1; ii>=0; --ii)
+        {
+            DespawnInstance(mInstances[ii]);
+        }
+    }
+}
