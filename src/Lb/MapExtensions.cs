@@ -1,0 +1,4 @@
+// Imported by GameDataManager; it holds no types.
+namespace MapExtensions
+{
+}
