@@ -1,0 +1,11 @@
+using UnityEngine;
+
+// The scenes of the build, by name, as Application.LoadLevel finds them.
+public static class Scenes
+{
+	public static void Register()
+	{
+		Application.RegisterScene("Boot", BootScene.Build);
+		Application.RegisterScene("FrontEnd", delegate { });
+	}
+}
