@@ -34,6 +34,8 @@ public static class Program
 
 	static void Command(string[] words)
 	{
+		if (words[0] == "click" && words.Length > 1)
+			words = new[] { "click", string.Join(" ", words.Skip(1)) };
 		switch (words[0] + "/" + words.Length)
 		{
 			case "wait/2": Frames(Seconds(words[1])); break;

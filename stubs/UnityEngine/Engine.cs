@@ -186,7 +186,7 @@ namespace UnityEngine
 		// A method of that name on the type or its bases, whatever its access (messages may take one argument).
 		internal static MethodInfo FindMethod(Type type, string name, bool oneArgument)
 		{
-			string key = type.FullName + ":" + name;
+			string key = type.FullName + ":" + name + (oneArgument ? "(1)" : "");
 			MethodInfo found;
 			if (msMethods.TryGetValue(key, out found))
 				return found;
