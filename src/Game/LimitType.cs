@@ -1,0 +1,10 @@
+namespace Game
+{
+	// What limits a level.
+	public enum LimitType
+	{
+		Time,
+		TimedSurvival,
+		Moves,
+	}
+}

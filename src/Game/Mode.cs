@@ -1,0 +1,14 @@
+namespace Game
+{
+	// Game modes.
+	public enum Mode
+	{
+		SinglePlayer,
+		Excavation,
+		StatueCollection,
+		GuildChallenge,
+		MonsterMatch,
+		TreasureDrop,
+		TreasureRaid,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	// How enemies are spawned: on a timer, or in waves.
+	public enum SpawnRate
+	{
+		Timed,
+		Waves,
+	}
+}
