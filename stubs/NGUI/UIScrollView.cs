@@ -1,0 +1,6 @@
+// Stand-in for NGUI: UIScrollView (only its enabled flag is used).
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+}
