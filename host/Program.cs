@@ -42,7 +42,7 @@ public static class Program
 			case "hold/3": Input.SetKey(Key(words[1]), true); Frames(Seconds(words[2])); Input.SetKey(Key(words[1]), false); break;
 			case "press/2": Input.SetKey(Key(words[1]), true); Frames(1); Input.SetKey(Key(words[1]), false); Frames(1); break;
 			case "click/2": Click(words[1]); break;
-			case "look/1": Console.WriteLine(string.Join("\n", View())); break;
+			case "look/1": Console.WriteLine(string.Join("\n", View())); Console.Write(TextView.Describe()); break;
 			default: Console.WriteLine("? commands: wait S, hold KEY S, press KEY, click NAME, look, quit"); break;
 		}
 	}
@@ -56,6 +56,8 @@ public static class Program
 		GameObject go = Engine.AllGameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		if (go == null)
 			Console.WriteLine("no active object " + name);
+		else if (go.collider != null && !go.collider.enabled)
+			Console.WriteLine(name + " is disabled");
 		else
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Frames(1);

@@ -78,7 +78,7 @@ namespace Holoville.HOTween
 				return add ? va + vb : va + (vb - va) * t;
 			}
 			Color ca = (Color)a, cb = (Color)b;
-			return add ? ca + cb : Color.Lerp(ca, cb, t);
+			return add ? new Color(ca.r + cb.r, ca.g + cb.g, ca.b + cb.b, ca.a + cb.a) : Color.Lerp(ca, cb, t);
 		}
 
 		object Get(string name)

@@ -12,7 +12,11 @@ public class UICamera : MonoBehaviour
 
 	public static Camera mainCamera
 	{
-		get { return msList.Count > 0 ? msList[0].GetComponent<Camera>() : null; }
+		get
+		{
+			msList.RemoveAll(c => c == null);
+			return msList.Count > 0 ? msList[0].GetComponent<Camera>() : null;
+		}
 	}
 
 	void Awake()
@@ -28,6 +32,7 @@ public class UICamera : MonoBehaviour
 	// The first collider hit through any enabled UI camera whose view holds the screen point.
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit)
 	{
+		msList.RemoveAll(c => c == null);
 		foreach (UICamera uc in msList)
 		{
 			Camera cam = uc.GetComponent<Camera>();

@@ -8,7 +8,7 @@ public class UIWidget : MonoBehaviour
 	public int height = 100;
 	public int depth;
 
-	Color mColor = Color.white;
+	[SerializeField] Color mColor = Color.white;
 
 	public Color color
 	{

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine: Animation (legacy). Nothing is animated; a played state reports playing for its clip's
-// length of simulated time. Clips are added with AddClip (the default one is "clip").
+// length of simulated time. Clips are added with AddClip; "clip" is the default one.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,16 +10,21 @@ namespace UnityEngine
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
-		readonly Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
+		[SerializeField] List<AnimationClip> mClips = new List<AnimationClip>();
+		Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
 
 		public AnimationState this[string name]
 		{
 			get
 			{
 				AnimationState state;
-				if (!mStates.TryGetValue(name, out state) && clip != null && clip.name == name)
+				if (!mStates.TryGetValue(name, out state))
 				{
-					mStates[name] = state = new AnimationState(name, clip);
+					AnimationClip found = clip != null && clip.name == name ? clip : mClips.Find(c => c.name == name);
+					if (found != null)
+					{
+						mStates[name] = state = new AnimationState(name, found);
+					}
 				}
 				return state;
 			}
@@ -27,7 +32,7 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			mStates[newName] = new AnimationState(newName, clip);
+			mClips.Add(clip.name == newName ? clip : new AnimationClip(newName, clip.length));
 		}
 
 		public bool isPlaying

@@ -2,6 +2,7 @@
 // placeholder file "<path>.clip" under Resources that holds the length in seconds (e.g. "1.5").
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -14,10 +15,12 @@ namespace UnityEngine
 			return new AudioClip { name = name, length = (float)lengthSamples / frequency };
 		}
 
-		internal static AudioClip Load(string file)
+#pragma warning disable CA2255 // registers the loader when the stand-ins load
+		[ModuleInitializer]
+		internal static void AddLoader()
 		{
-			float length = float.Parse(File.ReadAllText(file).Trim(), CultureInfo.InvariantCulture);
-			return new AudioClip { name = Path.GetFileNameWithoutExtension(file), length = length };
+			Resources.AddLoader(typeof(AudioClip), (path, file) => file == null ? null
+				: new AudioClip { length = float.Parse(File.ReadAllText(file).Trim(), CultureInfo.InvariantCulture) });
 		}
 	}
 }

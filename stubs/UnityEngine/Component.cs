@@ -15,6 +15,9 @@ namespace UnityEngine
 		public Transform transform { get { return mGameObject.transform; } }
 		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		internal override string GetName() { return mGameObject.name; }
 		internal override void SetName(string value) { mGameObject.name = value; }

@@ -44,6 +44,8 @@ namespace UnityEngine
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public void SetActive(bool value)
 		{

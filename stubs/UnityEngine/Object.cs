@@ -39,6 +39,16 @@ namespace UnityEngine
 				go.mKeepOnLoad = true;
 		}
 
+		// The components of type T on active scene objects.
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			System.Collections.Generic.List<T> found = new System.Collections.Generic.List<T>();
+			foreach (GameObject go in Engine.AllGameObjects)
+				if (go.activeInHierarchy)
+					found.AddRange(go.GetComponents<T>());
+			return found.ToArray();
+		}
+
 		public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }
