@@ -51,6 +51,7 @@ namespace UnityEngine
 			msPrev = new HashSet<KeyCode>();
 			msFedMouse = Vector3.zero;
 			msFedTouches = new Touch[0];
+			touchSupported = false;
 			NextFrame();
 		}
 
@@ -65,6 +66,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
+		public static bool touchSupported { get; set; }
 		public static Touch[] touches { get; private set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }

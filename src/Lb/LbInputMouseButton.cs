@@ -1,0 +1,5 @@
+// The state of one mouse button.
+public class LbInputMouseButton : LbInputButton
+{
+	public LbInputMouseButton() {}
+}
