@@ -33,14 +33,14 @@ public class LbStateMachine : MonoBehaviour
 		mOwnerGameObject = owner;
 	}
 
-	// Makes every state named by the data and lets each initialize; no state is entered yet.
+	// Makes every state named by the data that is not made yet, and lets each initialize; no state is entered here.
 	public void InitStateMachine()
 	{
-		mStates = new Dictionary<string, LbState>();
-		mEventQueue = new List<Pair<LbEventID, LbEventData>>();
-		mCurrentState = null;
-		mCurrentStateName = null;
-		mResetQueued = false;
+		if( mStates == null )
+		{
+			mStates = new Dictionary<string, LbState>();
+			mEventQueue = new List<Pair<LbEventID, LbEventData>>();
+		}
 		mIsInitialized = true;
 
 		GetState( mInitialState );
