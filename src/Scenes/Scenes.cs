@@ -6,6 +6,6 @@ public static class Scenes
 	public static void Register()
 	{
 		Application.RegisterScene("Boot", BootScene.Build);
-		Application.RegisterScene("FrontEnd", delegate { });
+		Application.RegisterScene("FrontEnd", FrontEndScene.Build);
 	}
 }
