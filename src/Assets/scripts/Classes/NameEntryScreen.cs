@@ -128,6 +128,7 @@ public class NameEntryScreen : ScreenBase
 	private void AddKey(string text, int widthIndex, int heightIndex, UIEventListener.VoidDelegate callback)
 	{
 		GameObject key = LbUtil.AddChild(_keyboardRoot, _virtualKeyboardKeyPrefab);
+		key.name = text;
 		key.transform.FindChild("Label").GetComponent<UILabel>().text = text;
 		key.transform.localPosition = new Vector3((widthIndex - 4) * 75, heightIndex * -75);
 
