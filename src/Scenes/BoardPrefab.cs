@@ -119,7 +119,7 @@ public static class BoardPrefab
 
 		board.maGameTileSet[0] = BuildTileSet();
 		board.maHeroSet[0] = BuildHeroSet();
-		board.maEnemySet[0] = Engine.MakePrefab(new GameObject("EnemySet")).AddComponent<EnemySet>();
+		board.maEnemySet[0] = EnemyPrefabs.BuildEnemySet();
 	}
 
 	// A sprite name and a tile type for each TileSet.ID that the maps and the code use. The grid tiles are named as the

@@ -870,8 +870,8 @@ public class Actor
     {
         NormalizeZ();
         CalculateBounds();
-        ResetStateMachine();
         ResetProperties();
+        ResetStateMachine();
         ResetBehaviors();
         ResetPathFollowing();
         PlaySoundFX(strCueSpawn);

@@ -326,7 +326,7 @@ public class RalraFenBoardZone : BoardZone
             }
         }
 
-        return false;
+        return base.NotifyEvent(eventID, data);
     }
 
     private void StopHiss()
