@@ -69,6 +69,7 @@ public static class GameControlPrefab
 		BoardManager boardManager = board.AddComponent<BoardManager>();
 		board.AddComponent<RalraFenBoardManagerZones>();
 		board.AddComponent<RalraFenBoardZone>();
+		BoardPrefab.Fill(boardManager);
 
 		control.mGameBoard = boardManager;
 		control.mGameObjective = objective;

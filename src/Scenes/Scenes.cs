@@ -7,6 +7,6 @@ public static class Scenes
 	{
 		Application.RegisterScene("Boot", BootScene.Build);
 		Application.RegisterScene("FrontEnd", FrontEndScene.Build);
-		Application.RegisterScene("DemoLevel", delegate { });
+		Application.RegisterScene("DemoLevel", DemoLevelScene.Build);
 	}
 }
