@@ -33,6 +33,7 @@ public static class BoardPrefab
 			"BoardStateWaitingForRestart", LbEventID.CtrlRestartPlay, "BoardStatePopulate",
 			"BoardStatePopulate", LbEventID.Exit, "BoardStateWaitingForStart",
 			"BoardStateWaitingForStart", LbEventID.CtrlStartPlay, "BoardStatePlaying",
+			"BoardStatePopulate", LbEventID.CtrlStartPlay, "BoardStatePlaying",
 			"BoardStatePlaying", LbEventID.ZoneScrollBegin, "BoardStateZoneScroll",
 			"BoardStateZoneScroll", LbEventID.ZoneScrollEnd, "BoardStatePlaying",
 			"BoardStatePlaying", LbEventID.ZoneTransition, "BoardStateZoneTransition",
@@ -48,14 +49,14 @@ public static class BoardPrefab
 			"BoardStateFinishPlaying", LbEventID.CtrlContinuePlay, "BoardStatePlaying",
 			LbStateMachine.msStateAny, LbEventID.CtrlQuit, "BoardStateWaitingForStart");
 
-		GameObject grid = Tile("GridTile", true);
+		GameObject grid = TileObject("GridTile", true);
 		RalraFenGridTile gridTile = grid.AddComponent<RalraFenGridTile>();
 		gridTile.brainPrefab = Machine("GridTileBrain", "GridTileStateIdle",
 			"GridTileStateIdle", LbEventID.PowerupGrant, "GridTileStateGrantPowerup",
 			"GridTileStateGrantPowerup", LbEventID.Exit, "GridTileStateIdle");
 		board.gridTilePrefab = gridTile;
 
-		GameObject game = Tile("GameTile", false);
+		GameObject game = TileObject("GameTile", false);
 		Clips(game, "TileSelect", "TileMatched", "TileBounce", "TileNudgeLeft", "TileNudgeRight", "TileNudgeUp", "TileNudgeDown", "TileAttract");
 		GameTile gameTile = game.AddComponent<GameTile>();
 		gameTile.brainPrefab = Machine("GameTileBrain", "GameTileStateIdle",
@@ -76,7 +77,7 @@ public static class BoardPrefab
 			"GameTileStateScrolling", LbEventID.ZoneScrollEnd, "GameTileStateIdle");
 		board.gameTilePrefab = gameTile;
 
-		GameObject prop = Tile("PropTile", false);
+		GameObject prop = TileObject("PropTile", false);
 		Clips(prop, "TileMatched");
 		Sequencer(prop, "PropTile_Idle");
 		RalraFenPropTile propTile = prop.AddComponent<RalraFenPropTile>();
@@ -89,7 +90,7 @@ public static class BoardPrefab
 			"GameTileStateScrolling", LbEventID.ZoneScrollEnd, "PropTileStateIdle");
 		board.propTilePrefab = propTile;
 
-		GameObject drop = Tile("DropTile", false);
+		GameObject drop = TileObject("DropTile", false);
 		Clips(drop, "TileMatched");
 		DropTile dropTile = drop.AddComponent<DropTile>();
 		dropTile.brainPrefab = Machine("DropTileBrain", "DropTileStateIdle",
@@ -104,7 +105,7 @@ public static class BoardPrefab
 			"DropTileStateMatched", LbEventID.TileReset, "DropTileStateIdle");
 		board.dropTilePrefab = dropTile;
 
-		GameObject projectile = Tile("ProjectileTile", false);
+		GameObject projectile = TileObject("ProjectileTile", false);
 		ProjectileTile projectileTile = projectile.AddComponent<ProjectileTile>();
 		projectileTile.brainPrefab = Machine("ProjectileBrain", "ProjectileStateIdle",
 			"ProjectileStateIdle", LbEventID.MoveToPos, "ProjectileStateMoveToPos",
@@ -186,9 +187,9 @@ public static class BoardPrefab
 		hero.mHeroType = heroType;
 		hero.mMoveAbility = move;
 		hero.mHealthMax = 1;
-		hero.mSpeedMove = 0.3f;
-		hero.mSpeedJog = 0.3f;
-		hero.mSpeedRun = 0.3f;
+		hero.mSpeedMove = 0.8f;
+		hero.mSpeedJog = 0.8f;
+		hero.mSpeedRun = 0.8f;
 		hero.mGridCellsPerMove = 1;
 		hero.mUseCenterOfMass = true;
 		hero.mUseDefaultBounds = true;
@@ -199,7 +200,7 @@ public static class BoardPrefab
 	}
 
 	// A tile prefab's sprite (and label, for grid tiles) on the object that carries the tile.
-	static GameObject Tile(string name, bool withLabel)
+	static GameObject TileObject(string name, bool withLabel)
 	{
 		GameObject go = new GameObject(name);
 		go.AddComponent<UISprite>().atlas = Atlas();

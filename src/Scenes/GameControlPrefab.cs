@@ -22,7 +22,7 @@ public static class GameControlPrefab
 		GameControl control = root.AddComponent<GameControl>();
 		AddStateMachine(root);
 
-		GameObjective objective = root.AddComponent<GameObjective>();
+		GameObjective objective = new GameObject("Objective").AddComponent<GameObjective>();
 		objective.mRalraFenPowerupActivateDuration = 8f;
 		objective.mBonusPowerupDespawnDuration = 10f;
 		objective.mLevelsPerUpgrade = 3;
@@ -65,11 +65,13 @@ public static class GameControlPrefab
 		UIParts.Child(root, "ActorVFXPool").AddComponent<SpawnPool>().poolName = "ActorVFXPool";
 		UIParts.Child(root, "TileVFXPool").AddComponent<SpawnPool>().poolName = "TileVFXPool";
 
+		// The zones hear CtrlGotoInitPlay first: they select the zone that the board and then the objective (a later child) use.
 		GameObject board = UIParts.Child(root, "Board");
-		BoardManager boardManager = board.AddComponent<BoardManager>();
 		board.AddComponent<RalraFenBoardManagerZones>();
 		board.AddComponent<RalraFenBoardZone>();
+		BoardManager boardManager = board.AddComponent<BoardManager>();
 		BoardPrefab.Fill(boardManager);
+		objective.transform.parent = root.transform;
 
 		control.mGameBoard = boardManager;
 		control.mGameObjective = objective;

@@ -7,6 +7,7 @@ public static class WidgetPrefabs
 	{
 		GameObject root = new GameObject("InGameHud");
 		UILabel score = UIParts.Label(root, "Score", "0");
+		UILabel time = UIParts.Label(root, "Time", "0");
 		GameObject lives = UIParts.Child(root, "Lives");
 		UISprite[] lifeSprites = new UISprite[3];
 		for (int i = 0; i < 3; i++)
@@ -20,6 +21,7 @@ public static class WidgetPrefabs
 		root.AddComponent<InGameHud>()
 			.SetField("_textBlasterPrefab", TextBlaster())
 			.SetField("_scoreLabel", score)
+			.SetField("_timeLabel", time)
 			.SetField("_liveSprites", lifeSprites)
 			.SetField("_gameOverRoot", gameOver)
 			.SetField("_getReadyRoot", getReady);

@@ -1,7 +1,7 @@
 // Stand-in for NGUI's rendering: the text view that the host's "look" prints. It lists the labels of active objects
-// with their text; draws each active UIGrid's board one character a cell, from the visible sprites under the
-// board's panel placed by their position in the grid's cells (the highest depth wins), with a legend; and lists
-// the audio playing.
+// with their text; draws each active UIGrid's board one character a cell, from the visible sprites of the board's
+// panel and of the panels drawn over it (not those holding it), placed by their position in the grid's cells (the
+// highest depth wins), with a legend; and lists the audio playing.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -43,10 +43,10 @@ public static class TextView
 		int rows = cols > 0 ? (count + cols - 1) / cols : 0;
 		UISprite[,] cells = new UISprite[cols, rows];
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(grid.gameObject);
-		GameObject root = panel != null ? panel.gameObject : grid.gameObject;
-		foreach (UISprite sprite in root.GetComponentsInChildren<UISprite>())
+		foreach (UISprite sprite in Object.FindObjectsOfType<UISprite>())
 		{
-			if (!sprite.enabled || sprite.alpha <= 0f || string.IsNullOrEmpty(sprite.spriteName) || Mathf.Abs(sprite.transform.localScale.x) < 0.05f)
+			UIPanel own = NGUITools.FindInParents<UIPanel>(sprite.gameObject);
+			if (own == null || (own != panel && grid.transform.IsChildOf(own.transform)) || !sprite.enabled || sprite.alpha <= 0f || string.IsNullOrEmpty(sprite.spriteName) || Mathf.Abs(sprite.transform.localScale.x) < 0.05f)
 			{
 				continue;
 			}

@@ -167,6 +167,9 @@ public class AppConfig : MonoSingleton<AppConfig>
 			LbStateMachine.Factory.Register<GameTileStateFall>(typeof(GameTileStateFall).ToString());
 			LbStateMachine.Factory.Register<GameTileStateMatched>(typeof(GameTileStateMatched).ToString());
 			LbStateMachine.Factory.Register<GameTileStateScrolling>(typeof(GameTileStateScrolling).ToString());
+			LbStateMachine.Factory.Register<DropTileStateIdle>(typeof(DropTileStateIdle).ToString());
+			LbStateMachine.Factory.Register<DropTileStateFall>(typeof(DropTileStateFall).ToString());
+			LbStateMachine.Factory.Register<DropTileStateMatched>(typeof(DropTileStateMatched).ToString());
 	
 			LbStateMachine.Factory.Register<PropTileStateIdle>(typeof(PropTileStateIdle).ToString());
 			LbStateMachine.Factory.Register<PropTileStateMatched>(typeof(PropTileStateMatched).ToString());

@@ -17,6 +17,12 @@ public class InGameHud : WidgetBase, IBackButtonResponder, ILbEventListener
 	/// </summary>
 	[SerializeField]
 	private UILabel _scoreLabel;
+
+	/// <summary>
+	/// Reference to the time remaining label, a UiLabel.
+	/// </summary>
+	[SerializeField]
+	private UILabel _timeLabel;
 	
 	/// <summary>
 	/// References to the sprites that show the remaining lives.
@@ -112,6 +118,7 @@ public class InGameHud : WidgetBase, IBackButtonResponder, ILbEventListener
 	private void Update()
 	{
 		_scoreLabel.text = UIUtil.ToFormattedString(GameControl.Score().CurrentScore());
+		_timeLabel.text = Mathf.CeilToInt(Mathf.Max(GameControl.Objectives().GetTimeRemaining(), 0f)).ToString();
 
 		for (int i = 0; i < _liveSprites.Length; i++)
 		{

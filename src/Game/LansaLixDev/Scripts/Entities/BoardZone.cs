@@ -224,6 +224,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 
 		maTreasureGridTiles.RemoveAllItems();
 		
+		mBoardPanelWidget.mUiGrid.Reposition();
 		mBoardPanelWidget.FinalizePanel();
 	}
 
