@@ -10,6 +10,7 @@ public class GameControlStateBase : LbState
 
     protected IEnumerator LoadLevel(int levelNumber)
     {
+        AudioMusicComponent.Instance.Stop();
         yield return UIController.Instance.StartCoroutine(UIController.Instance.FadeLoad(true, 0.2f));
 
         UIController.Instance.CleanupUiOnSceneTransition();
