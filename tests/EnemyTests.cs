@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Enemies, lives, power mode, the end of a round and the prize, as a player meets them: started from "Boot" as the
+// host does, the avatar chosen, level 1 played; each test with its own data folder.
+public class EnemyTests : IDisposable
+{
+	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
+
+	public EnemyTests()
+	{
+		Directory.CreateDirectory(mData);
+		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
+	}
+
+	public void Dispose()
+	{
+		Directory.Delete(mData, true);
+	}
+
+	static void StartLevel()
+	{
+		Engine.Reset();
+		LbStateMachine.Factory = new LbStateFactory();
+		Scenes.Register();
+		Application.LoadLevel("Boot");
+		Engine.Run(3f);
+		Click("Play");
+		Click("Female");
+		RunUntil(() => Hero() != null, 10f);
+	}
+
+	static void Click(string name)
+	{
+		Engine.AllGameObjects.First(go => go.name == name && go.activeInHierarchy).SendMessage("OnClick");
+		Engine.Run(0.5f);
+	}
+
+	static void RunUntil(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 60f && !done(); i++)
+		{
+			Engine.Step();
+		}
+		Assert.True(done());
+	}
+
+	static ActorHero Hero()
+	{
+		return GameControl.Instance != null && GameControl.Zones() != null ? GameControl.Zones().GetPlayerHero() : null;
+	}
+
+	static List<ActorEnemy> Enemies()
+	{
+		return UnityEngine.Object.FindObjectsOfType<ActorEnemy>().Where(e => e.IsAlive()).ToList();
+	}
+
+	static string State(Actor actor)
+	{
+		return actor.GetComponentInChildren<LbStateMachine>().CurrentStateName();
+	}
+
+	static bool Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().Any(c => c.gameObject.activeInHierarchy);
+	}
+
+	// Steers the hero with the arrow keys, a step at a time along the shortest walk to the target's tile (teleporters
+	// left out), until done.
+	static void Steer(Func<GridTile> target, Func<bool> done, float seconds)
+	{
+		KeyCode[] keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow };
+		for (int i = 0; i < seconds * 60f && !done(); i++)
+		{
+			KeyCode key = KeyCode.None;
+			ActorHero hero = Hero();
+			GridTile goal = target();
+			if (hero != null && hero.pathGridNodeCurrent != null && goal != null)
+			{
+				key = FirstStep(hero.pathGridNodeCurrent.mGPos, goal.mGPos);
+			}
+			foreach (KeyCode k in keys)
+			{
+				Input.SetKey(k, k == key);
+			}
+			Engine.Step();
+		}
+		foreach (KeyCode k in keys)
+		{
+			Input.SetKey(k, false);
+		}
+		Assert.True(done());
+	}
+
+	static KeyCode FirstStep(GridPos from, GridPos to)
+	{
+		int[,] steps = { { -1, 0 }, { 1, 0 }, { 0, -1 }, { 0, 1 } };
+		KeyCode[] keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow };
+		HashSet<GridPos> seen = new HashSet<GridPos> { to };
+		Queue<GridPos> open = new Queue<GridPos>();
+		open.Enqueue(to);
+		while (open.Count > 0)
+		{
+			GridPos p = open.Dequeue();
+			for (int s = 0; s < 4; s++)
+			{
+				GridPos n = new GridPos(p.mCol + steps[s, 0], p.mRow + steps[s, 1]);
+				if (n.mCol == from.mCol && n.mRow == from.mRow)
+				{
+					return keys[s ^ 1];
+				}
+				GridTile tile = GameControl.Board().GetGridTileAtGPos(n.mCol, n.mRow);
+				if (!seen.Contains(n) && tile != null && tile.IsWalkableGridTile() && tile.mDesc.mStartsWith != GridTile.StarterType.Teleporter)
+				{
+					seen.Add(n);
+					open.Enqueue(n);
+				}
+			}
+		}
+		return KeyCode.None;
+	}
+
+	[Fact]
+	public void EnemiesFadeInAtTheSpawnersThenWanderAndChaseTheHero()
+	{
+		StartLevel();
+		ActorEnemy enemy = null;
+		RunUntil(() => (enemy = Enemies().FirstOrDefault()) != null, 20f);
+		GridTile spawner = enemy.pathGridNodeCurrent;
+
+		Assert.Equal(GridTile.StarterType.EnemySpawner, spawner.mDesc.mStartsWith);
+		Assert.Equal("EnemyStateSpawning", State(enemy));
+		Assert.Equal(0f, enemy.GetSprite().alpha);
+		Engine.Run(1.1f);
+		Assert.InRange(enemy.GetSprite().alpha, 0.1f, 0.99f);
+
+		HashSet<string> states = new HashSet<string>();
+		RunUntil(() => { states.Add(State(enemy)); return states.Contains("EnemyStateChase") && states.Contains("EnemyStateWander"); }, 20f);
+		Assert.NotEqual(spawner, enemy.pathGridNodeCurrent);
+	}
+
+	[Fact]
+	public void AnEnemyTouchingTheHeroCostsALifeThenTheSmackTalkAndTheHeroRespawns()
+	{
+		StartLevel();
+		ActorHero hero = Hero();
+		RunUntil(() => GameControl.Objectives().GetLivesRemaining() == 2, 60f);
+
+		Assert.Contains(Enemies(), e => State(e) == "EnemyStateAttack");
+		RunUntil(() => Shown<SmackTalkWidget>(), 1f);
+		Assert.Null(Hero());
+		RunUntil(() => Hero() != null, 5f);
+		Assert.False(Shown<SmackTalkWidget>());
+		Assert.NotSame(hero, Hero());
+		Assert.Equal(GridTile.StarterType.HeroSpawner, Hero().pathGridNodeCurrent.mDesc.mStartsWith);
+		Assert.True(GameControl.Instance.IsPlaying());
+	}
+
+	[Fact]
+	public void WithNoLivesLeftGameOverThenTheNameEntryPostsTheScoreAndTheTableShowsIt()
+	{
+		StartLevel();
+		RunUntil(() => Shown<NameEntryScreen>(), 90f);
+
+		Assert.Equal(0, GameControl.Objectives().GetLivesRemaining());
+		foreach (string key in new[] { "Z", "O", "E", "END" })
+		{
+			Click(key);
+		}
+		RunUntil(() => Shown<TitleScreen>(), 2f);
+		RunUntil(() => AppConfig.Instance.Leaderboard.IsReady, 5f);
+		Click("Leaderboard");
+		Assert.Equal("ZOE", GameObject.Find("Entry_1/Name").GetComponent<UILabel>().text);
+	}
+}
