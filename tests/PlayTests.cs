@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Level 1 as a player meets it: booted as the host does, the avatar chosen, each test with its own data folder.
+// The hero starts on (3,6): walls above and below, the word FEN to its right, a teleporter on (1,6) linked to (9,6).
+public class PlayTests : IDisposable
+{
+	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
+
+	public PlayTests()
+	{
+		Directory.CreateDirectory(mData);
+		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
+		Engine.Reset();
+		LbStateMachine.Factory = new LbStateFactory();
+		Scenes.Register();
+		Application.LoadLevel("Boot");
+		Engine.Run(3f);
+		Click("Play");
+		Click("Female");
+		Engine.Run(3f);
+	}
+
+	public void Dispose()
+	{
+		Directory.Delete(mData, true);
+	}
+
+	static void Click(string name)
+	{
+		Engine.AllGameObjects.First(go => go.name == name && go.activeInHierarchy).SendMessage("OnClick");
+		Engine.Run(1f);
+	}
+
+	static GridTile HeroTile()
+	{
+		return GameControl.Zones().GetPlayerHero().pathGridNodeCurrent;
+	}
+
+	static GridTile Tile(int col, int row)
+	{
+		return GameControl.Board().GetGridTileAtGPos(col, row);
+	}
+
+	static int Score()
+	{
+		return GameControl.Score().CurrentScore();
+	}
+
+	// Holds an arrow key frame by frame until the hero's tile passes the test, at most two seconds.
+	static void Hold(KeyCode key, Func<GridTile, bool> until)
+	{
+		Input.SetKey(key, true);
+		for (int i = 0; i < 120 && !until(HeroTile()); i++)
+		{
+			Engine.Step();
+		}
+		Input.SetKey(key, false);
+	}
+
+	[Fact]
+	public void LookShowsTheBoardWithTheHeroOnItsSpawnerAndTheHud()
+	{
+		string[] view = TextView.Describe().Split('\n');
+		int board = Array.FindIndex(view, line => line.StartsWith("board Grid (11x13)"));
+		char hero = view.First(line => line.EndsWith(" Hero_Female_Idle_01"))[2];
+
+		Assert.Equal(GridTile.StarterType.HeroSpawner, HeroTile().mDesc.mStartsWith);
+		Assert.Equal(hero, view[board + 1 + 6][2 + 3]);
+		Assert.Contains("label Score: 0", view);
+		Assert.Contains(view, line => line.StartsWith("label Time: 5"));
+		Assert.Equal(3, Engine.AllGameObjects.Count(go => go.name.StartsWith("Life_") && go.activeInHierarchy));
+	}
+
+	[Fact]
+	public void HoldingAnArrowMovesTheHeroAlongThePathsAndWallsStopIt()
+	{
+		Hold(KeyCode.UpArrow, tile => false);
+		Assert.Same(Tile(3, 6), HeroTile());
+
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
+		Hold(KeyCode.UpArrow, tile => { Assert.True(tile.IsWalkableGridTile()); return false; });
+
+		Assert.Same(Tile(5, 4), HeroTile());
+		Assert.False(Tile(5, 3).IsWalkableGridTile());
+	}
+
+	[Fact]
+	public void ATeleporterTakesTheHeroToItsPair()
+	{
+		Hold(KeyCode.LeftArrow, tile => tile.mGPos.mCol == 9);
+
+		Assert.Same(Tile(9, 6), HeroTile());
+		Assert.Equal(new GridPos(9, 6), Tile(1, 6).mDesc.mLinkedWithGridTile);
+	}
+
+	[Fact]
+	public void SteppingOnLettersDigitsAndPowerupsCollectsThemAndTheScoreRises()
+	{
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
+		Engine.Run(0.05f);
+		Assert.False(Tile(4, 6).IsHoldingVirtualPowerup());
+		Assert.Equal(2 * 50, Score());
+
+		Hold(KeyCode.UpArrow, tile => tile.mGPos.mRow == 4);
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 9);
+		Engine.Run(0.05f);
+		int score = Score();
+		Assert.True(score >= 100 + 5 * 10);
+
+		Assert.True(Tile(9, 1).IsHoldingPowerup());
+		Hold(KeyCode.UpArrow, tile => tile.mGPos.mRow == 1);
+		Engine.Run(1f);
+
+		Assert.False(Tile(9, 1).IsHoldingPowerup());
+		Assert.Equal(score + 2 * 10 + 100, Score());
+	}
+
+	[Fact]
+	public void CollectingEveryLetterOfTheFeatureWordSpawnsTheBonusTile()
+	{
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
+		Assert.False(Tile(5, 4).IsHoldingPowerup());
+
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 7);
+
+		Assert.True(Tile(5, 4).IsHoldingPowerup());
+		Assert.Equal(GridTile.StarterType.BonusSpawner, Tile(5, 4).mDesc.mStartsWith);
+	}
+
+	[Fact]
+	public void WhenTheTimeLimitRunsOutTheRoundIsLost()
+	{
+		float start = Time.time;
+		while (GameControl.Instance.CurrentStateName() != "GameControlStateGameOver" && Time.time - start < 70f)
+		{
+			Engine.Step();
+		}
+
+		Assert.Equal("GameControlStateGameOver", GameControl.Instance.CurrentStateName());
+		Assert.Equal("TXTID_LOSE_TIME", GameControl.Objectives().GetLossTextID());
+		Assert.InRange(Time.time - start, 55f, 62f);
+	}
+}
