@@ -155,7 +155,7 @@ public static class BoardPrefab
 		tileSet.tileTypeHashcode[(int)id] = type.ToString().GetHashCode();
 	}
 
-	// One hero an avatar and the RalraFen hero, each steered by its move ability.
+	// One hero for each avatar and the RalraFen hero, each steered by its move ability.
 	static HeroSet BuildHeroSet()
 	{
 		HeroSet heroSet = new GameObject("HeroSet").AddComponent<HeroSet>();
