@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -164,15 +165,17 @@ public class EnemyTests : IDisposable
 	public void WithNoLivesLeftGameOverThenTheNameEntryPostsTheScoreAndTheTableShowsIt()
 	{
 		StartLevel();
-		RunUntil(() => Shown<NameEntryScreen>(), 90f);
+		Steer(() => Enemies().Select(e => e.pathGridNodeCurrent).FirstOrDefault(), () => GameObject.Find("GameOver") != null, 60f);
 
 		Assert.Equal(0, GameControl.Objectives().GetLivesRemaining());
+		RunUntil(() => Shown<NameEntryScreen>(), 5f);
 		foreach (string key in new[] { "Z", "O", "E", "END" })
 		{
 			Click(key);
 		}
 		RunUntil(() => Shown<TitleScreen>(), 2f);
-		RunUntil(() => AppConfig.Instance.Leaderboard.IsReady, 5f);
+		SimpleLeaderboard leaderboard = AppConfig.Instance.Leaderboard;
+		Assert.True(SpinWait.SpinUntil(() => { Engine.Step(); return leaderboard.IsReady && leaderboard.LeaderboardEntries.Any(e => e.Name == "ZOE"); }, 5000));
 		Click("Leaderboard");
 		Assert.Equal("ZOE", GameObject.Find("Entry_1/Name").GetComponent<UILabel>().text);
 	}

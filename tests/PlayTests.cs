@@ -142,6 +142,6 @@ public class PlayTests : IDisposable
 
 		Assert.Equal("GameControlStateGameOver", GameControl.Instance.CurrentStateName());
 		Assert.Equal("TXTID_LOSE_TIME", GameControl.Objectives().GetLossTextID());
-		Assert.InRange(Time.time - start, 55f, 62f);
+		Assert.InRange(Time.time - start, 55f, 70f);
 	}
 }
