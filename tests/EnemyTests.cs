@@ -55,6 +55,11 @@ public class EnemyTests : IDisposable
 		return GameControl.Instance != null && GameControl.Zones() != null ? GameControl.Zones().GetPlayerHero() : null;
 	}
 
+	static GridTile Tile(int col, int row)
+	{
+		return GameControl.Board().GetGridTileAtGPos(col, row);
+	}
+
 	static List<ActorEnemy> Enemies()
 	{
 		return UnityEngine.Object.FindObjectsOfType<ActorEnemy>().Where(e => e.IsAlive()).ToList();
@@ -71,7 +76,7 @@ public class EnemyTests : IDisposable
 	}
 
 	// Steers the hero with the arrow keys, a step at a time along the shortest walk to the target's tile (teleporters
-	// left out), until done.
+	// and other power-ups left out), until done.
 	static void Steer(Func<GridTile> target, Func<bool> done, float seconds)
 	{
 		KeyCode[] keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow };
@@ -97,6 +102,12 @@ public class EnemyTests : IDisposable
 		Assert.True(done());
 	}
 
+	static GridTile Nearest(IEnumerable<GridTile> tiles)
+	{
+		GridTile from = Hero() != null ? Hero().pathGridNodeCurrent : null;
+		return from == null ? null : tiles.Where(t => t != null).OrderBy(t => t.mGPos.ManhattanDistance(from.mGPos)).FirstOrDefault();
+	}
+
 	static KeyCode FirstStep(GridPos from, GridPos to)
 	{
 		int[,] steps = { { -1, 0 }, { 1, 0 }, { 0, -1 }, { 0, 1 } };
@@ -115,7 +126,7 @@ public class EnemyTests : IDisposable
 					return keys[s ^ 1];
 				}
 				GridTile tile = GameControl.Board().GetGridTileAtGPos(n.mCol, n.mRow);
-				if (!seen.Contains(n) && tile != null && tile.IsWalkableGridTile() && tile.mDesc.mStartsWith != GridTile.StarterType.Teleporter)
+				if (!seen.Contains(n) && tile != null && tile.IsWalkableGridTile() && tile.mDesc.mStartsWith != GridTile.StarterType.Teleporter && !tile.IsHoldingPowerup())
 				{
 					seen.Add(n);
 					open.Enqueue(n);
@@ -162,10 +173,39 @@ public class EnemyTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePowerupMakesTheHeroTheRalraFenThatEatsTheEnemiesItTouchesUntilTheTimeRunsOut()
+	{
+		StartLevel();
+		RunUntil(() => Enemies().Any(), 40f);
+		GridTile spawner = Enemies()[0].pathGridNodeCurrent;
+		GridTile powerup = new[] { Tile(1, 1), Tile(9, 1), Tile(1, 11), Tile(9, 11) }.OrderBy(t => -t.mGPos.ManhattanDistance(spawner.mGPos)).First();
+		Steer(() => powerup,
+			() => Hero() != null && Hero().mHeroType == ActorHero.HeroType.RalraFen, 10f);
+		float begin = Time.time;
+		List<ActorEnemy> enemies = UnityEngine.Object.FindObjectsOfType<ActorEnemy>().ToList();
+
+		Assert.True(AudioMusicComponent.Instance.SpecialActive);
+		ActorEnemy prey = null;
+		Steer(() => Nearest(Enemies().Select(e => e.pathGridNodeCurrent)),
+			() => (prey = enemies.FirstOrDefault(e => e != null && !e.IsAlive())) != null, 6f);
+		Assert.True(prey.pathGridNodeCurrent.IsHoldingPowerup());
+		Assert.Equal(GameControl.Score().GetScoreForEnemy(prey), int.Parse(GameObject.Find("TextBlaster(Clone)").GetComponentInChildren<UILabel>().text));
+		Assert.Equal(1, GameControl.Zones().EnemyList.killedCount);
+
+		RunUntil(() => GameObject.Find("Hero_Female(Clone)") != null, 8f);
+		Assert.InRange(Time.time - begin, 5.9f, 6.1f);
+		Assert.Equal(ActorHero.HeroType.RalraFen, Hero().mHeroType);
+		RunUntil(() => Hero().mHeroType != ActorHero.HeroType.RalraFen, 3f);
+		Assert.InRange(Time.time - begin, 7.9f, 8.1f);
+		Assert.False(AudioMusicComponent.Instance.SpecialActive);
+		Assert.Subset(new HashSet<ActorEnemy>(enemies), new HashSet<ActorEnemy>(UnityEngine.Object.FindObjectsOfType<ActorEnemy>()));
+	}
+
+	[Fact]
 	public void WithNoLivesLeftGameOverThenTheNameEntryPostsTheScoreAndTheTableShowsIt()
 	{
 		StartLevel();
-		Steer(() => Enemies().Select(e => e.pathGridNodeCurrent).FirstOrDefault(), () => GameObject.Find("GameOver") != null, 60f);
+		Steer(() => Nearest(Enemies().Select(e => e.pathGridNodeCurrent)), () => GameObject.Find("GameOver") != null, 60f);
 
 		Assert.Equal(0, GameControl.Objectives().GetLivesRemaining());
 		RunUntil(() => Shown<NameEntryScreen>(), 5f);
