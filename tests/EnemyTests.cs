@@ -11,16 +11,26 @@ using Xunit;
 public class EnemyTests : IDisposable
 {
 	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
+	readonly string mPrizeTable = Path.Combine(AppContext.BaseDirectory, "prizetable.json");
+	readonly string mPrizes;
 
 	public EnemyTests()
 	{
 		Directory.CreateDirectory(mData);
 		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
+		mPrizes = File.ReadAllText(mPrizeTable);
 	}
 
 	public void Dispose()
 	{
 		Directory.Delete(mData, true);
+		File.WriteAllText(mPrizeTable, mPrizes);
+	}
+
+	// The prize table the kiosk starts with: one prize, collected or not.
+	void Prizes(bool collected)
+	{
+		File.WriteAllText(mPrizeTable, "{\"Prizes\":[{\"AvailabilityBegin\":\"2014-06-01T10:00:00\",\"HasBeenCollected\":" + (collected ? "true" : "false") + ",\"Prize\":\"GoPro\"}]}");
 	}
 
 	static void StartLevel()
@@ -76,7 +86,7 @@ public class EnemyTests : IDisposable
 	}
 
 	// Steers the hero with the arrow keys, a step at a time along the shortest walk to the target's tile (teleporters
-	// and other power-ups left out), until done.
+	// and the other RalraFen power-ups left out), until done.
 	static void Steer(Func<GridTile> target, Func<bool> done, float seconds)
 	{
 		KeyCode[] keys = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow };
@@ -126,7 +136,8 @@ public class EnemyTests : IDisposable
 					return keys[s ^ 1];
 				}
 				GridTile tile = GameControl.Board().GetGridTileAtGPos(n.mCol, n.mRow);
-				if (!seen.Contains(n) && tile != null && tile.IsWalkableGridTile() && tile.mDesc.mStartsWith != GridTile.StarterType.Teleporter && !tile.IsHoldingPowerup())
+				if (!seen.Contains(n) && tile != null && tile.IsWalkableGridTile() && tile.mDesc.mStartsWith != GridTile.StarterType.Teleporter
+					&& !(tile.mDesc.mStartsWith == GridTile.StarterType.SpecificPowerup && tile.IsHoldingPowerup()))
 				{
 					seen.Add(n);
 					open.Enqueue(n);
@@ -199,6 +210,48 @@ public class EnemyTests : IDisposable
 		Assert.InRange(Time.time - begin, 7.9f, 8.1f);
 		Assert.False(AudioMusicComponent.Instance.SpecialActive);
 		Assert.Subset(new HashSet<ActorEnemy>(enemies), new HashSet<ActorEnemy>(UnityEngine.Object.FindObjectsOfType<ActorEnemy>()));
+	}
+
+	[Fact]
+	public void ClearingTheBoardWinsThenTheNextPlatformKeepsScoreAndLivesAndAfterLevel3TheLevelsStartOver()
+	{
+		Prizes(true);
+		StartLevel();
+		for (int level = 1; level <= 3; level++)
+		{
+			Assert.Equal(level, LevelData.Instance.level);
+			Steer(() => Nearest(GameControl.ActiveZone().maWalkableGridTiles.Where(t => t.IsHoldingVirtualPowerup() || t.IsHoldingPowerup())),
+				() => Engine.AllGameObjects.Any(go => go.name.StartsWith("FX_Win") && go.activeInHierarchy), 80f);
+			int score = GameControl.Score().CurrentScore();
+			int lives = GameControl.Objectives().GetLivesRemaining();
+			RunUntil(() => Shown<InterstitialSellWidget>(), 3f);
+			Assert.Equal("Next platform: " + (level + 1), GameObject.Find("NextLevel").GetComponent<UILabel>().text);
+			RunUntil(() => LevelData.Instance.level == level % 3 + 1 && GameControl.Instance.IsPlaying() && Hero() != null, 10f);
+			Assert.Equal(score, GameControl.Score().CurrentScore());
+			Assert.Equal(lives, GameControl.Objectives().GetLivesRemaining());
+		}
+		Assert.Equal(1, LevelData.Instance.level);
+	}
+
+	[Fact]
+	public void WithAPrizeAvailableTheFeatureWordsBonusIsTheTreasureThatWinsItAndTheStaffKeyResumesPlay()
+	{
+		Prizes(false);
+		StartLevel();
+		Steer(() => Tile(7, 6), () => Tile(5, 4).IsHoldingPowerup(), 3f);
+		Assert.Equal(global::Tile.Type.PwrUpTreasureTile, Tile(5, 4).GetOwnedTileBySlot(GridTile.OwnedSlot.PowerupDropped).mTileType);
+		Steer(() => Tile(5, 4), () => Shown<GotPrizeWidget>(), 3f);
+
+		Assert.Equal("GoPro Camera", GameObject.Find("GotPrizeWidget(Clone)").GetComponentsInChildren<UILabel>().First(l => l.text.StartsWith("GoPro")).text);
+		Assert.Contains("\"HasBeenCollected\": true", File.ReadAllText(mPrizeTable));
+		Assert.False(GameControl.Instance.IsPlaying());
+		Input.SetKey(KeyCode.Comma, true);
+		Engine.Step();
+		Input.SetKey(KeyCode.Comma, false);
+		RunUntil(() => GameControl.Instance.IsPlaying(), 1f);
+		Assert.False(Shown<GotPrizeWidget>());
+		GridTile from = Hero().pathGridNodeCurrent;
+		Steer(() => Tile(5, 8), () => Hero().pathGridNodeCurrent != from, 1f);
 	}
 
 	[Fact]
