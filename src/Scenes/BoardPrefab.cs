@@ -13,7 +13,7 @@ public static class BoardPrefab
 		board.TileSpeedFall = 1f;
 		board.TileSpeedFallSlime = 0.5f;
 		board.ProjectileSpeed = 2f;
-		board.TileMoveMinDelta = 0.005f;
+		board.TileMoveMinDelta = 0.02f;
 		board.TileMatchMaxDelay = 0.3f;
 		board.PowerUpTime = 10f;
 		board.PowerUpMoves = 5;
@@ -119,6 +119,7 @@ public static class BoardPrefab
 		}
 
 		board.maGameTileSet[0] = BuildTileSet();
+		board.maGameTileSet[1] = Match3TileSetPrefab.Build(board.maGameTileSet[0]);
 		board.maHeroSet[0] = BuildHeroSet();
 		board.maEnemySet[0] = Engine.MakePrefab(new GameObject("EnemySet")).AddComponent<EnemySet>();
 	}

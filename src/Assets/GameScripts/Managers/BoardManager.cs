@@ -214,6 +214,7 @@ public class BoardManager : MonoBehaviour, ILbEventListener
         LbCodeTimer.Begin("BoardManager::InitForLevel");
 #endif
         mTileSet = MonoSingleton<LevelData>.Instance.GetTileSet();
+        mTileSet.InitShuffleBagBasicTile(ref mBagBasicTile);
         mBoardZones.InitForLevel();
 #if LANSALIX_DEVELOPMENT
         LbCodeTimer.EndLogResult("BoardManager::InitForLevel");

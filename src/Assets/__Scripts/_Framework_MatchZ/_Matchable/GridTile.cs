@@ -940,6 +940,7 @@ public class GridTile : Tile
 		}
 
 		previousOwner		= maOwnedTile[(int)slot];
+		if (previousOwner != null) previousOwner.mParentGridTile = null;
 		maOwnedTile[(int)slot]	= tile;
 		tile.mParentGridTile	= this;
 		tile.mWorldPosHome		= mXform.position;

@@ -190,6 +190,7 @@ public class TileSet : GameCollection
     public UIAtlas tileAtlasPrefab;
     public string[] tileAtlasName = new string[(int)ID.COUNT];
     public int[] tileTypeHashcode = new int[(int)ID.COUNT];   // see Tile.Type
+    public Tile.MatchType[] tileMatchType = new Tile.MatchType[(int)ID.COUNT];
 
     //--------------------------------------------------------------------------
     public bool ChangeTileToType(Tile tile, TileSet.ID tilesetID, bool bChangeName = true)
@@ -202,7 +203,7 @@ public class TileSet : GameCollection
 
         tile.mTileSetID = tilesetID;
         tile.mTileType = GetTileType(tilesetID);
-        tile.mTileMatchType = Tile.MatchType.UNCLASSIFIED;
+        tile.mTileMatchType = GetMatchType(tilesetID);
 
         if (Tile.Type.UNTYPED == tile.mTileType)
         {
@@ -295,7 +296,7 @@ public class TileSet : GameCollection
     //--------------------------------------------------------------------------
     public Tile.MatchType  GetMatchType(TileSet.ID queryID)
     {
-        return (Tile.MatchType.UNCLASSIFIED);
+        return (LbUtil.INRANGE((int)queryID, (int)TileSet.ID.Basic01, (int)TileSet.ID.COUNT-1) ? tileMatchType[(int)queryID] : Tile.MatchType.UNCLASSIFIED);
     }
 
     //--------------------------------------------------------------------------
