@@ -190,7 +190,7 @@ public class TileSet : GameCollection
     public UIAtlas tileAtlasPrefab;
     public string[] tileAtlasName = new string[(int)ID.COUNT];
     public int[] tileTypeHashcode = new int[(int)ID.COUNT];   // see Tile.Type
-    public Tile.MatchType[] tileMatchType = new Tile.MatchType[(int)ID.COUNT];
+    public Tile.MatchType[] tileMatchType = new Tile.MatchType[(int)ID.COUNT];   // see Tile.MatchType
 
     //--------------------------------------------------------------------------
     public bool ChangeTileToType(Tile tile, TileSet.ID tilesetID, bool bChangeName = true)
