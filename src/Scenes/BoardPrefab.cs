@@ -183,6 +183,7 @@ public static class BoardPrefab
 		sprite.depth = (int)Game.SpriteDepth.ActorDepth;
 		Sequencer(go, name + "_Idle");
 		TMove move = go.AddComponent<TMove>();
+		move.mCostsATurnToUse = true;
 		ActorHero hero = go.AddComponent<ActorHero>();
 		hero.type = Actor.Type.Hero;
 		hero.mHeroType = heroType;

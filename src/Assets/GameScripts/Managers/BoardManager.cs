@@ -2704,7 +2704,7 @@ public class BoardManager : MonoBehaviour, ILbEventListener
 
     public UpdateStatus OnUpdateGameBoard()
     {
-        return mBoardZones.OnUpdatePlay();
+        return mUpdateStatus = mBoardZones.OnUpdatePlay();
     }
     
     public void OnInputRejected(GridTile gridTile)

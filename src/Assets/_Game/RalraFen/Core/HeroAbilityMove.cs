@@ -170,6 +170,8 @@ public class HeroAbilityMove : HeroAbility
 					{
 						mGridTileDest = mGridTileTarget;
 						player.SetGoalPosition( nextPathNode.GetGraphPosition( player.mUseCenterOfMass ) );
+						if( ShouldChargeATurnOnUse() )
+							MonoSingleton<LbEventSys>.Instance.Broadcast( LbEventID.PlayerTookAction );
 					}
 				}
 			}
