@@ -112,6 +112,13 @@ public class EnemyTests : IDisposable
 		Assert.True(done());
 	}
 
+	// Collects every pick-up of the board, nearest first, until the win effect shows.
+	static void ClearTheBoard()
+	{
+		Steer(() => Nearest(GameControl.ActiveZone().maWalkableGridTiles.Where(t => t.IsHoldingVirtualPowerup() || t.IsHoldingPowerup())),
+			() => Engine.AllGameObjects.Any(go => go.name.StartsWith("FX_Win") && go.activeInHierarchy), 80f);
+	}
+
 	static GridTile Nearest(IEnumerable<GridTile> tiles)
 	{
 		GridTile from = Hero() != null ? Hero().pathGridNodeCurrent : null;
@@ -220,8 +227,7 @@ public class EnemyTests : IDisposable
 		for (int level = 1; level <= 3; level++)
 		{
 			Assert.Equal(level, LevelData.Instance.level);
-			Steer(() => Nearest(GameControl.ActiveZone().maWalkableGridTiles.Where(t => t.IsHoldingVirtualPowerup() || t.IsHoldingPowerup())),
-				() => Engine.AllGameObjects.Any(go => go.name.StartsWith("FX_Win") && go.activeInHierarchy), 80f);
+			ClearTheBoard();
 			int score = GameControl.Score().CurrentScore();
 			int lives = GameControl.Objectives().GetLivesRemaining();
 			RunUntil(() => Shown<InterstitialSellWidget>(), 3f);
@@ -234,6 +240,25 @@ public class EnemyTests : IDisposable
 	}
 
 	[Fact]
+	public void OnTheTurnBasedLevel3AnEnemyComesEveryTwelveStepsOfTheHero()
+	{
+		Prizes(true);
+		StartLevel();
+		for (int level = 2; level <= 3; level++)
+		{
+			ClearTheBoard();
+			RunUntil(() => LevelData.Instance.level == level && Hero() != null, 12f);
+		}
+		Assert.Equal(new GridPos(5, 1), Enemies().Single().pathGridNodeCurrent.mGPos);
+
+		int steps = 0;
+		GridTile at = Hero().pathGridNodeCurrent;
+		Steer(() => Nearest(GameControl.ActiveZone().maWalkableGridTiles.Where(t => t.IsHoldingVirtualPowerup() && t.mGPos.mRow > 6)),
+			() => { steps += Hero().pathGridNodeCurrent != at ? 1 : 0; at = Hero().pathGridNodeCurrent; return Enemies().Count == 2; }, 5f);
+		Assert.InRange(steps, 11, 12);
+	}
+
+	[Fact]
 	public void WithAPrizeAvailableTheFeatureWordsBonusIsTheTreasureThatWinsItAndTheStaffKeyResumesPlay()
 	{
 		Prizes(false);
@@ -242,7 +267,7 @@ public class EnemyTests : IDisposable
 		Assert.Equal(global::Tile.Type.PwrUpTreasureTile, Tile(5, 4).GetOwnedTileBySlot(GridTile.OwnedSlot.PowerupDropped).mTileType);
 		Steer(() => Tile(5, 4), () => Shown<GotPrizeWidget>(), 3f);
 
-		Assert.Equal("GoPro Camera", GameObject.Find("GotPrizeWidget(Clone)").GetComponentsInChildren<UILabel>().First(l => l.text.StartsWith("GoPro")).text);
+		Assert.Equal("GoPro Camera", GameObject.Find("PrizeName").GetComponent<UILabel>().text);
 		Assert.Contains("\"HasBeenCollected\": true", File.ReadAllText(mPrizeTable));
 		Assert.False(GameControl.Instance.IsPlaying());
 		Input.SetKey(KeyCode.Comma, true);
@@ -261,6 +286,7 @@ public class EnemyTests : IDisposable
 		Steer(() => Nearest(Enemies().Select(e => e.pathGridNodeCurrent)), () => GameObject.Find("GameOver") != null, 60f);
 
 		Assert.Equal(0, GameControl.Objectives().GetLivesRemaining());
+		int score = GameControl.Score().CurrentScore();
 		RunUntil(() => Shown<NameEntryScreen>(), 5f);
 		foreach (string key in new[] { "Z", "O", "E", "END" })
 		{
@@ -268,7 +294,7 @@ public class EnemyTests : IDisposable
 		}
 		RunUntil(() => Shown<TitleScreen>(), 2f);
 		SimpleLeaderboard leaderboard = AppConfig.Instance.Leaderboard;
-		Assert.True(SpinWait.SpinUntil(() => { Engine.Step(); return leaderboard.IsReady && leaderboard.LeaderboardEntries.Any(e => e.Name == "ZOE"); }, 5000));
+		Assert.True(SpinWait.SpinUntil(() => { Engine.Step(); return leaderboard.IsReady && leaderboard.LeaderboardEntries.Any(e => e.Name == "ZOE" && e.Score == score); }, 5000));
 		Click("Leaderboard");
 		Assert.Equal("ZOE", GameObject.Find("Entry_1/Name").GetComponent<UILabel>().text);
 	}
