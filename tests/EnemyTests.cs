@@ -240,6 +240,28 @@ public class EnemyTests : IDisposable
 	}
 
 	[Fact]
+	public void OnLevel2TheEnemiesComeInWavesAndTheSecondWaveOnlyOnceTheFirstIsEaten()
+	{
+		Prizes(true);
+		StartLevel();
+		ClearTheBoard();
+		RunUntil(() => LevelData.Instance.level == 2 && Hero() != null, 12f);
+		HashSet<ActorEnemy> wave = new HashSet<ActorEnemy>();
+		for (int eaten = 1; eaten <= 2; eaten++)
+		{
+			RunUntil(() => Enemies().Any(e => State(e) != "EnemyStateSpawning"), 20f);
+			wave.UnionWith(Enemies());
+			Steer(() => Nearest(new[] { Tile(1, 1), Tile(9, 1), Tile(1, 11), Tile(9, 11) }.Where(t => t.IsHoldingPowerup())),
+				() => Hero() != null && Hero().mHeroType == ActorHero.HeroType.RalraFen, 10f);
+			Steer(() => Nearest(Enemies().Select(e => e.pathGridNodeCurrent)), () => GameControl.Zones().EnemyList.killedCount == eaten, 8f);
+		}
+
+		Assert.Equal(2, wave.Count);
+		RunUntil(() => Enemies().Count > 0, 20f);
+		Assert.Equal(0, GameControl.Zones().EnemyList.killedCount);
+	}
+
+	[Fact]
 	public void OnTheTurnBasedLevel3AnEnemyComesEveryTwelveStepsOfTheHero()
 	{
 		Prizes(true);
