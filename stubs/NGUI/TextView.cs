@@ -29,7 +29,7 @@ public static class TextView
 		{
 			if (source.enabled && source.isPlaying)
 			{
-				audio.Add(source.clip.name + (source.loop ? " (loop)" : ""));
+				audio.Add(source.clip.name + (source.loop ? " (loop)" : "") + (source.volume > 0f ? "" : " (silent)"));
 			}
 		}
 		sb.AppendLine("audio: " + (audio.Count > 0 ? string.Join(", ", audio) : "none"));
