@@ -8,22 +8,19 @@ using Xunit;
 
 // Enemies, lives, power mode, the end of a round and the prize, as a player meets them: started from "Boot" as the
 // host does, the avatar chosen, level 1 played; each test with its own data folder.
-public class EnemyTests : IDisposable
+public class EnemyTests : GameSession
 {
-	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
 	readonly string mPrizeTable = Path.Combine(AppContext.BaseDirectory, "prizetable.json");
 	readonly string mPrizes;
 
 	public EnemyTests()
 	{
-		Directory.CreateDirectory(mData);
-		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
 		mPrizes = File.ReadAllText(mPrizeTable);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		Directory.Delete(mData, true);
+		base.Dispose();
 		File.WriteAllText(mPrizeTable, mPrizes);
 	}
 
@@ -35,20 +32,10 @@ public class EnemyTests : IDisposable
 
 	static void StartLevel()
 	{
-		Engine.Reset();
-		LbStateMachine.Factory = new LbStateFactory();
-		Scenes.Register();
-		Application.LoadLevel("Boot");
-		Engine.Run(3f);
-		Click("Play");
-		Click("Female");
+		Boot();
+		Click("Play", 0.5f);
+		Click("Female", 0.5f);
 		RunUntil(() => Hero() != null, 10f);
-	}
-
-	static void Click(string name)
-	{
-		Engine.AllGameObjects.First(go => go.name == name && go.activeInHierarchy).SendMessage("OnClick");
-		Engine.Run(0.5f);
 	}
 
 	static void RunUntil(Func<bool> done, float seconds)
@@ -312,12 +299,12 @@ public class EnemyTests : IDisposable
 		RunUntil(() => Shown<NameEntryScreen>(), 5f);
 		foreach (string key in new[] { "Z", "O", "E", "END" })
 		{
-			Click(key);
+			Click(key, 0.5f);
 		}
 		RunUntil(() => Shown<TitleScreen>(), 2f);
 		SimpleLeaderboard leaderboard = AppConfig.Instance.Leaderboard;
 		Assert.True(SpinWait.SpinUntil(() => { Engine.Step(); return leaderboard.IsReady && leaderboard.LeaderboardEntries.Any(e => e.Name == "ZOE" && e.Score == score); }, 5000));
-		Click("Leaderboard");
+		Click("Leaderboard", 0.5f);
 		Assert.Equal("ZOE", GameObject.Find("Entry_1/Name").GetComponent<UILabel>().text);
 	}
 }

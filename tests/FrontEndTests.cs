@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,37 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The front end as a player meets it: started from "Boot" as the host does, each test with its own data folder.
-public class FrontEndTests : IDisposable
+public class FrontEndTests : GameSession
 {
-	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
-
-	public FrontEndTests()
-	{
-		Directory.CreateDirectory(mData);
-		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(mData, true);
-	}
-
-	// A fresh start, as a new process: the engine's world and the state factory (other tests register their own states).
-	static void Boot()
-	{
-		Engine.Reset();
-		LbStateMachine.Factory = new LbStateFactory();
-		Scenes.Register();
-		Application.LoadLevel("Boot");
-		Engine.Run(3f);
-	}
-
-	static void Click(string name)
-	{
-		Engine.AllGameObjects.First(go => go.name == name && go.activeInHierarchy).SendMessage("OnClick");
-		Engine.Run(1f);
-	}
-
 	static void Press(KeyCode key)
 	{
 		Input.SetKey(key, true);

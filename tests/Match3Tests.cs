@@ -1,24 +1,14 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // The classic match-3 calls, made as a caller would on the board of the "DemoLevel" scene, with the 6x6 level 9 of
 // tests/Match3 (match-3 tile set, every cell playable) loaded and begun as the game does, its cells starting with random
 // gems; each test then lays its own gems over them with the board's calls.
-public class Match3Tests : IDisposable
+public class Match3Tests : GameSession
 {
-	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
-
 	public Match3Tests()
 	{
-		Directory.CreateDirectory(mData);
-		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
-		Engine.Reset();
-		LbStateMachine.Factory = new LbStateFactory();
-		Scenes.Register();
-		Application.LoadLevel("Boot");
-		Engine.Run(3f);
+		Boot();
 		Application.LoadLevel("DemoLevel");
 		Engine.Run(1f);
 		LevelData.LoadLevelAsset(9, LevelData.Instance);
@@ -31,11 +21,6 @@ public class Match3Tests : IDisposable
 		Board.InitForLevel();
 		LbEventSys.Instance.Broadcast(LbEventID.CtrlGotoInitPlay);
 		Engine.Run(1f);
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(mData, true);
 	}
 
 	static BoardManager Board { get { return GameControl.Board(); } }

@@ -1,38 +1,18 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Level 1 as a player meets it: booted as the host does, the avatar chosen, each test with its own data folder.
 // The hero starts on (3,6): walls above and below, the word FEN to its right, a teleporter on (1,6) linked to (9,6).
-public class PlayTests : IDisposable
+public class PlayTests : GameSession
 {
-	readonly string mData = Path.Combine(Path.GetTempPath(), "ralrafen-test-" + Guid.NewGuid().ToString("N"));
-
 	public PlayTests()
 	{
-		Directory.CreateDirectory(mData);
-		Environment.SetEnvironmentVariable("RALRAFEN_DATA", mData);
-		Engine.Reset();
-		LbStateMachine.Factory = new LbStateFactory();
-		Scenes.Register();
-		Application.LoadLevel("Boot");
-		Engine.Run(3f);
+		Boot();
 		Click("Play");
 		Click("Female");
 		Engine.Run(3f);
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(mData, true);
-	}
-
-	static void Click(string name)
-	{
-		Engine.AllGameObjects.First(go => go.name == name && go.activeInHierarchy).SendMessage("OnClick");
-		Engine.Run(1f);
 	}
 
 	static GridTile HeroTile()

@@ -1,11 +1,10 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 ///  @class EnemySet
 ///  The enemy prefabs a level can spawn, indexed by EnemySet.ID, with their spawn weights.
 ///
 [AddComponentMenu("GamePlay Systems/MatchZ/Actors/Enemy Set")]
-public class EnemySet : GameCollection
+public class EnemySet : ActorSet<ActorEnemy>
 {
     public enum ID
     {
@@ -27,8 +26,6 @@ public class EnemySet : GameCollection
 
     public ActorEnemy[] maEnemyPrefab = new ActorEnemy[(int)ID.COUNT];
     public int[] maZombieTypeWeight = new int[(int)ID.COUNT];
-
-    protected List<ActorEnemy> mInstances = new List<ActorEnemy>();
 
     public override bool HasPrefab(int index)
     {
@@ -73,32 +70,8 @@ public class EnemySet : GameCollection
             return (null);
         }
 
-        GameObject go = LbUtil.AddChild(MonoSingleton<UIController>.Instance.BoardPanel.gameObject, maEnemyPrefab[(int)id].gameObject);
-        ActorEnemy enemy = go.GetComponent<ActorEnemy>();
-        enemy.transform.position = pos;
+        ActorEnemy enemy = SpawnInstanceOf(maEnemyPrefab[(int)id], pos);
         enemy.mEnemySetID = id;
-        mInstances.Add(enemy);
-        enemy.OnSpawned();
         return (enemy);
-    }
-
-    public void DespawnInstance(ActorEnemy enemy)
-    {
-        if (!mInstances.Remove(enemy))
-        {
-            return;
-        }
-
-        enemy.OnDespawned();
-        enemy.gameObject.SetActive(false);
-        Object.Destroy(enemy.gameObject);
-    }
-
-    public void DespawnAll()
-    {
-        for (int ii=mInstances.Count-1; ii>=0; --ii)
-        {
-            DespawnInstance(mInstances[ii]);
-        }
     }
 }

@@ -1,12 +1,11 @@
 using UnityEngine;
-using System.Collections.Generic;
 using LansaLix.FileSystem;
 
 ///  @class HeroSet
 ///  The hero prefabs a level can spawn (one per avatar and the RalraFen hero), indexed by HeroSet.ID.
 ///
 [AddComponentMenu("GamePlay Systems/MatchZ/Actors/Hero Set")]
-public class HeroSet : GameCollection
+public class HeroSet : ActorSet<ActorHero>
 {
     public enum ID
     {
@@ -23,8 +22,6 @@ public class HeroSet : GameCollection
     public static string[]  msHeroSetIDNameList = System.Enum.GetNames(typeof(HeroSet.ID));
 
     public ActorHero[] maHeroPrefab = new ActorHero[(int)ID.COUNT];
-
-    protected List<ActorHero> mInstances = new List<ActorHero>();
 
     public override bool HasPrefab(int index)
     {
@@ -60,31 +57,6 @@ public class HeroSet : GameCollection
             return (null);
         }
 
-        GameObject go = LbUtil.AddChild(MonoSingleton<UIController>.Instance.BoardPanel.gameObject, maHeroPrefab[(int)id].gameObject);
-        ActorHero hero = go.GetComponent<ActorHero>();
-        hero.transform.position = pos;
-        mInstances.Add(hero);
-        hero.OnSpawned();
-        return (hero);
-    }
-
-    public void DespawnInstance(ActorHero hero)
-    {
-        if (!mInstances.Remove(hero))
-        {
-            return;
-        }
-
-        hero.OnDespawned();
-        hero.gameObject.SetActive(false);
-        Object.Destroy(hero.gameObject);
-    }
-
-    public void DespawnAll()
-    {
-        for (int ii=mInstances.Count-1; ii>=0; --ii)
-        {
-            DespawnInstance(mInstances[ii]);
-        }
+        return (SpawnInstanceOf(maHeroPrefab[(int)id], pos));
     }
 }
