@@ -20,9 +20,10 @@ public abstract class GameSession : IDisposable
 	}
 
 	// A fresh start, as a new process: the engine's world and the state factory (other tests register their own states).
-	protected static void Boot()
+	protected static void Boot(bool touch = false)
 	{
 		Engine.Reset();
+		Input.touchSupported = touch;
 		LbStateMachine.Factory = new LbStateFactory();
 		Scenes.Register();
 		Application.LoadLevel("Boot");

@@ -54,6 +54,8 @@ public class LbInputTests
 		Assert.False(input.GetSignaledInputData("Click", out swipe));
 
 		Engine.Step();
+		Assert.True(input.GetSignaledInputData("Swipe", out swipe));
+		Mouse(true, 1000f, 540f);
 		Assert.False(input.GetSignaledInputData("Swipe", out swipe));
 	}
 

@@ -9,7 +9,13 @@ public class PlayTests : GameSession
 {
 	public PlayTests()
 	{
-		Boot();
+		Play(false);
+	}
+
+	// Boots as the host does, on a touch screen or not, chooses the Female avatar and waits for level 1.
+	static void Play(bool touch)
+	{
+		Boot(touch);
 		Click("Play");
 		Click("Female");
 		Engine.Run(3f);
@@ -34,11 +40,28 @@ public class PlayTests : GameSession
 	static void Hold(KeyCode key, Func<GridTile, bool> until)
 	{
 		Input.SetKey(key, true);
+		RunUntil(until);
+		Input.SetKey(key, false);
+	}
+
+	static void RunUntil(Func<GridTile, bool> until)
+	{
 		for (int i = 0; i < 120 && !until(HeroTile()); i++)
 		{
 			Engine.Step();
 		}
-		Input.SetKey(key, false);
+	}
+
+	// A swipe on the touch screen: a finger down mid-screen, moved by (x, y) pixels over six frames, lifted.
+	static void Swipe(float x, float y)
+	{
+		for (int i = 0; i <= 6; i++)
+		{
+			Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(960f + x * i / 6f, 540f + y * i / 6f) });
+			Engine.Step();
+		}
+		Input.SetTouches();
+		Engine.Step();
 	}
 
 	[Fact]
@@ -66,6 +89,18 @@ public class PlayTests : GameSession
 
 		Assert.Same(Tile(5, 4), HeroTile());
 		Assert.False(Tile(5, 3).IsWalkableGridTile());
+	}
+
+	[Fact]
+	public void ASwipeMadeWhileTheHeroRunsTurnsItUpAtTheNextOpening()
+	{
+		Play(true);
+		Swipe(-300f, 0f);
+		RunUntil(tile => tile.mGPos.mCol == 8);
+		Swipe(0f, 300f);
+		RunUntil(tile => tile.mGPos.mRow != 6);
+
+		Assert.Same(Tile(5, 5), HeroTile());
 	}
 
 	[Fact]

@@ -55,7 +55,8 @@ public class LbInputButton
 			case LbInput.Gesture.Tap:		return( WasTapped() );
 			case LbInput.Gesture.DoubleTap:	return( WasTapped() && timeDown - mTimeTapDownBefore <= sense.mTimeMax );
 			case LbInput.Gesture.Drag:		return( bInUse && DeltaDistNrml() >= sense.mDistanceMin );
-			case LbInput.Gesture.Swipe:		return( ReleasedThisFrame() && timeHold <= sense.mTimeMax && DeltaDistNrml() >= sense.mDistanceMin );
+			// a swipe stays signalled from its release until the button goes down again, so a hero on its way between cells sees it
+			case LbInput.Gesture.Swipe:		return( !bInUse && timeHold <= sense.mTimeMax && DeltaDistNrml() >= sense.mDistanceMin );
 		}
 		return( false );
 	}
