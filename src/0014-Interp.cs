@@ -147,7 +147,7 @@ public class LbInterp
 			case eType.kITTime:
 			{
 				if( m_fTime<=timeDelta ) { resultOut = fDesired; return( false ); }
-				resultOut = fCurrent + (delta*timeDelta/m_fTime);
+				resultOut = fCurrent - (delta*timeDelta/m_fTime);
 				m_fTime -= timeDelta;
 				break;
 			}

@@ -182,6 +182,16 @@ public class LbCoreTests
 		Assert.Equal( goal, position );
 		Assert.Equal( 1f, value );
 		Assert.True( steps < 600 );
+
+		LbInterp timed = new LbInterp( LbInterp.eType.kITTime, 0.5f );
+		float current = 0f;
+		for( steps = 0; timed.AsFloat( current, 10f, 1f / 60f, out value ); ++steps )
+		{
+			Assert.InRange( value, current + 0.001f, 10f );
+			current = value;
+		}
+		Assert.Equal( 10f, value );
+		Assert.InRange( steps, 28, 30 );
 	}
 }
 
