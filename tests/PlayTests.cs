@@ -91,16 +91,24 @@ public class PlayTests : GameSession
 		Assert.False(Tile(5, 3).IsWalkableGridTile());
 	}
 
-	[Fact]
-	public void ASwipeMadeWhileTheHeroRunsTurnsItUpAtTheNextOpening()
+	// The same level on a touch screen, booted once.
+	public class OnATouchScreen : GameSession
 	{
-		Play(true);
-		Swipe(-300f, 0f);
-		RunUntil(tile => tile.mGPos.mCol == 8);
-		Swipe(0f, 300f);
-		RunUntil(tile => tile.mGPos.mRow != 6);
+		public OnATouchScreen()
+		{
+			Play(true);
+		}
 
-		Assert.Same(Tile(5, 5), HeroTile());
+		[Fact]
+		public void ASwipeMadeWhileTheHeroRunsTurnsItUpAtTheNextOpening()
+		{
+			Swipe(-300f, 0f);
+			RunUntil(tile => tile.mGPos.mCol == 8);
+			Swipe(0f, 300f);
+			RunUntil(tile => tile.mGPos.mRow != 6);
+
+			Assert.Same(Tile(5, 5), HeroTile());
+		}
 	}
 
 	[Fact]
