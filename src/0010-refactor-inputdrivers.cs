@@ -13,6 +13,7 @@ public class LbInputDriverGamepad : LbInputDriver
 	//	Attributes
 	//////////////////////////////////////////
 	private const int mcMaxPadCount = 4;
+	private const int mcPadButtonCount = 20;	// JoystickButton0-19 (any pad), then 20 codes a pad: Joystick1Button0-19 to Joystick4Button0-19
 	private LbInputGamepad[] mGamePad;
 
 
@@ -22,6 +23,7 @@ public class LbInputDriverGamepad : LbInputDriver
 	public LbInputDriverGamepad()
 	{
 		mGamePad = new LbInputGamepad[mcMaxPadCount];
+		for( int i=0; i<mcMaxPadCount; ++i ) { mGamePad[i] = new LbInputGamepad(); }
 	}
 
 
@@ -41,7 +43,7 @@ public class LbInputDriverGamepad : LbInputDriver
 	{
 		if( LbUtil.INRANGE( (int)code, (int)KeyCode.JoystickButton0, (int)KeyCode.Joystick4Button19 ) ) {
 			int uiPadButtonIndex = code - KeyCode.JoystickButton0;
-			return( mGamePad[0].PadButton( uiPadButtonIndex ) );
+			return( mGamePad[PadIndex( uiPadButtonIndex )].PadButton( uiPadButtonIndex % mcPadButtonCount ) );
 		}
 
 		return( invalidBtn );
@@ -51,7 +53,7 @@ public class LbInputDriverGamepad : LbInputDriver
 	{
 		if( LbUtil.INRANGE( (int)code, (int)KeyCode.JoystickButton0, (int)KeyCode.Joystick4Button19 ) ) {
 			int uiPadButtonIndex = code - KeyCode.JoystickButton0;
-			return( mGamePad[0].PadButton( uiPadButtonIndex ).IsGestureSignaled( gesture ) );
+			return( mGamePad[PadIndex( uiPadButtonIndex )].PadButton( uiPadButtonIndex % mcPadButtonCount ).IsGestureSignaled( gesture ) );
 		}
 
 		return( false );
@@ -60,6 +62,12 @@ public class LbInputDriverGamepad : LbInputDriver
 	override public float GetAxis( string axisName )
 	{
 		return( Input.GetAxisRaw( axisName ) );    // much better sampling of sticks than with interpolation (getaxis vs getaxisraw)
+	}
+
+	// The pad of a button counted from KeyCode.JoystickButton0; the any-pad codes read the first pad
+	private int PadIndex( int uiPadButtonIndex )
+	{
+		return( Mathf.Max( ( uiPadButtonIndex / mcPadButtonCount ) - 1, 0 ) );
 	}
 
 }

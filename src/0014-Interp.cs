@@ -109,7 +109,7 @@ public class LbInterp
 			default:{ result=qDesired; return( false ); }
 		}
 
-		return( Quaternion.Dot(result, qDesired) < mMinInterpDelta );
+		return( 1.0f - Mathf.Abs( Quaternion.Dot(result, qDesired) ) > mMinInterpDelta );
 	}
 
 	public bool AsFloat( float fCurrent, float fDesired, float timeDelta, out float resultOut )

@@ -192,6 +192,12 @@ public class LbCoreTests
 		}
 		Assert.Equal( 10f, value );
 		Assert.InRange( steps, 28, 30 );
+
+		LbInterp turning = new LbInterp( LbInterp.eType.kITLinear, 10.0f );
+		Quaternion rotation = Quaternion.identity, facing = Quaternion.Euler( 0f, 0f, 90f );
+		for( steps = 0; turning.AsQuaternion( rotation, facing, 1f / 60f, out rotation ) && steps < 600; ++steps ) {}
+		Assert.InRange( steps, 10, 100 );
+		Assert.InRange( Quaternion.Dot( rotation, facing ), 0.9999f, 1.0001f );
 	}
 }
 

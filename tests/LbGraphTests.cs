@@ -55,4 +55,25 @@ public class LbGraphTests
 		}
 		Assert.Same(nodes[4, 0], step);
 	}
+
+	[Fact]
+	public void NodeTrackerTurnsOverItsTrackedSlotsAndSkipsNodesThatAreOff()
+	{
+		Engine.Reset();
+		PathNodeTracker<PathNode> tracker = new PathNodeTracker<PathNode>();
+		PathNode a = new GameObject("a").AddComponent<PathNode>(), b = new GameObject("b").AddComponent<PathNode>(), c = new GameObject("c").AddComponent<PathNode>();
+		tracker.TrackNodeAtIndex(a, 2);
+		tracker.TrackNodeAtIndex(b, 5);
+		tracker.TrackNodeAtIndex(c, 7);
+
+		Assert.Equal(new[] { a, b, c, a }, new[] { tracker.NextNode(), tracker.NextNode(), tracker.NextNode(), tracker.NextNode() });
+		Assert.Same(b, tracker.CurrentNode());
+		Assert.Same(b, tracker.NextAfter(a));
+		Assert.Same(a, tracker.NextAfter(c));
+
+		Assert.Equal(5, tracker.UntrackNode(b));
+		Assert.False(b.IsNodeOn());
+		c.NodeOn(false);
+		Assert.Same(a, tracker.NextNode());
+	}
 }

@@ -76,6 +76,15 @@ public class LbInputTests
 	}
 
 	[Fact]
+	public void GamepadButtonsAreReadOnTheirOwnPad()
+	{
+		LbInputDriverGamepad gamepad = new LbInputDriverGamepad();
+		Assert.False(gamepad.IsButtonGestureSignaled(KeyCode.Joystick2Button3, LbInput.Gesture.Pressed));
+		Assert.Same(gamepad.GetButton(KeyCode.JoystickButton3), gamepad.GetButton(KeyCode.Joystick1Button3));
+		Assert.NotSame(gamepad.GetButton(KeyCode.Joystick1Button3), gamepad.GetButton(KeyCode.Joystick2Button3));
+	}
+
+	[Fact]
 	public void TapIsToldFromDoubleTap()
 	{
 		LbInput input = MakeInput(false);

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Named input mappings over the registered drivers. The drivers sample their devices in FixedUpdate, which runs once a
-// frame before gameplay's Update reads the mappings.
+// Named input mappings over the registered drivers. The drivers sample their devices once a frame: at the first read of
+// a mapping in that frame, or in LbInput's Update.
 public class LbInput : MonoSingleton<LbInput>
 {
 	public enum Gesture
@@ -53,6 +53,7 @@ public class LbInput : MonoSingleton<LbInput>
 	private Dictionary<string, tControlMapping> mMappings = new Dictionary<string, tControlMapping>();
 	private Dictionary<string, string> mAxisMappings = new Dictionary<string, string>();
 	private cGestureSensitivity[] mSensitivity = DefaultSensitivity();
+	private int mFrameSampled = -1;
 
 	public static cGestureSensitivity GetGestureSensitivity( Gesture gesture )
 	{
@@ -103,6 +104,7 @@ public class LbInput : MonoSingleton<LbInput>
 	// True when the named mapping's gesture is signalled this frame inside its region; mButtonResult is the button or touch
 	public bool GetSignaledInputData( string name, out tControlMapping mapping )
 	{
+		Update();
 		if( mMappings.TryGetValue( name, out mapping ) ) {
 			foreach( LbInputDriver driver in mDrivers ) {
 				if( driver == null ) { continue; }
@@ -144,8 +146,10 @@ public class LbInput : MonoSingleton<LbInput>
 		return( value );
 	}
 
-	void FixedUpdate()
+	void Update()
 	{
+		if( mFrameSampled == Time.frameCount ) { return; }
+		mFrameSampled = Time.frameCount;
 		foreach( LbInputDriver driver in mDrivers ) {
 			if( driver != null ) {
 				driver.FixedUpdate();

@@ -1,9 +1,9 @@
 using UnityEngine;
 
-// The buttons of one gamepad, indexed from KeyCode.JoystickButton0.
+// The buttons of one gamepad, 0 to 19 as in KeyCode.Joystick1Button0 to Joystick1Button19.
 public class LbInputGamepad
 {
-	private const int mcMaxButtonCount = (int)KeyCode.Joystick4Button19 - (int)KeyCode.JoystickButton0 + 1;
+	private const int mcMaxButtonCount = (int)KeyCode.Joystick1Button19 - (int)KeyCode.Joystick1Button0 + 1;
 	private LbInputButton[] mButtons = new LbInputButton[mcMaxButtonCount];
 
 	public LbInputGamepad()

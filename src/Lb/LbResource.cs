@@ -64,11 +64,11 @@ public static class LbResource
 
 	private static string ReadText( string path )
 	{
-		string fullPath = Application.dataPath + "/Resources/" + path;
-		if( !File.Exists( fullPath ) ) {
+		TextAsset asset = Resources.Load<TextAsset>( Path.ChangeExtension( path, null ) );
+		if( asset == null ) {
 			return( null );
 		}
 
-		return( File.ReadAllText( fullPath ) );
+		return( asset.text );
 	}
 }

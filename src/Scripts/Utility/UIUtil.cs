@@ -112,7 +112,7 @@ public static class UIUtil
                 continue;
             }
 
-            property.GetSetMethod().Invoke(instance, new[] { linkageObject });
+            property.GetSetMethod(true).Invoke(instance, new[] { linkageObject });
         }
     }
 
@@ -146,7 +146,8 @@ public static class UIUtil
             return linkageGO;
         }
 
-        return linkageGO.GetComponent(type) ?? linkageGO.AddComponent(type);
+        var component = linkageGO.GetComponent(type);
+        return component != null ? component : linkageGO.AddComponent(type);
     }
 
     #endregion

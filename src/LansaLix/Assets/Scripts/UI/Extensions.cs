@@ -36,6 +36,7 @@ public static class Extensions
     {
         if (time < 0.016f)
         {
+            panel.alpha = targetAlpha;
             yield break;
         }
 

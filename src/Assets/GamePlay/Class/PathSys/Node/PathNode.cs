@@ -188,18 +188,18 @@ public class PathNodeTracker<T> : LbManagedArray<T> where T : PathNode, new()
         if (Count > 0)
         {
             T result = mList[mNextIndex];
-            mNextIndex = (++mNextIndex) % Count;
+            mNextIndex = NextTrackedIndex( mNextIndex );
 
             // make sure it is targetable
             for (int idx = 0; idx < Count; ++idx)
             {
-                if (result.IsNodeOn() && !result.IsNodeHibernated())
+                if (result != null && result.IsNodeOn() && !result.IsNodeHibernated())
                 {
                     // all is well
                     break; 
                 }
                 result = mList[mNextIndex];
-                mNextIndex = (++mNextIndex) % Count;
+                mNextIndex = NextTrackedIndex( mNextIndex );
             }
 
             return result;
@@ -216,13 +216,20 @@ public class PathNodeTracker<T> : LbManagedArray<T> where T : PathNode, new()
             {
                 if (mList[idx] == location)
                 {
-                    idx = (++idx) % Count;
+                    idx = NextTrackedIndex( idx );
                     return mList[idx] as PathNode;
                 }
             }
         }
 
         return null;
+    }
+
+    // the next tracked slot after index, back to the first after the last
+    int NextTrackedIndex( int index )
+    {
+        int next = NextItemIndex( index );
+        return (next != -1) ? next : FirstItemIndex();
     }
 
     public PathNode FindActiveNode(PathNode node)
@@ -285,7 +292,7 @@ public class PathNodeTracker<T> : LbManagedArray<T> where T : PathNode, new()
             int result = RemoveItem(location);
             if (result != -1)
             {
-                mList[result].NodeOn( false );
+                location.NodeOn( false );
                 return result;
             }
         }

@@ -128,7 +128,12 @@ public class WaypointNodeTracker : PathNodeTracker<WaypointNode>
                 if (result != null)
                 {
                     result.SetNode( location );
-                    return TrackNodeAtIndex(result, index);
+                    int tracked = TrackNodeAtIndex(result, index);
+                    if (tracked == -1)
+                    {
+                        Object.Destroy(go);     // the slot was taken
+                    }
+                    return tracked;
                 }
             }
         }
