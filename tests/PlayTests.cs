@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -118,6 +119,11 @@ public class PlayTests : GameSession
 
 		Assert.Same(Tile(9, 6), HeroTile());
 		Assert.Equal(new GridPos(9, 6), Tile(1, 6).mDesc.mLinkedWithGridTile);
+
+		// The same cell's teleporter named in the documented format of the map editor.
+		LevelData.Instance.AddTMXMapObjects(JsonConvert.DeserializeObject<TMXJson.TMXMap>("{\"width\":11,\"height\":13,\"tilewidth\":24,\"tileheight\":24," +
+			"\"layers\":[{},{\"objects\":[{\"name\":\"Teleporter:LinkedWith(7:4)\",\"type\":\"Teleporter\",\"x\":24,\"y\":168}]}]}"));
+		Assert.Equal(new GridPos(7, 4), Tile(1, 6).mDesc.mLinkedWithGridTile);
 	}
 
 	[Fact]

@@ -44,7 +44,7 @@ public static class LevelDataExtensions
 	/// 
 	///		[44:6] TELEPORTER Name='Teleporter:LinkedWith(55:8)'
 	///		[55:8] TELEPORTER Name='Teleporter:LinkedWith(44:6)'
-	public static char[] separatorTeleporter = new char[]{':',','};
+	public static char[] separatorTeleporter = new char[]{':',',','(',')'};
 	
 
 	public static GridTile.StarterType TMXObjectTypeToStarterType(this LevelData lvlData, string type)
@@ -224,12 +224,12 @@ public static class LevelDataExtensions
 						string starterName = tObj.ToString();
 						if (starterName.Contains("LinkedWith"))
 						{
-							string[] values = starterName.Split(separatorTeleporter);
+							string[] values = starterName.Split(separatorTeleporter, System.StringSplitOptions.RemoveEmptyEntries);
 							if (values.Length >= 3)
 							{
 								lvlData.maGridZonePrimary[gridIndex].mStartsWith = starterType;
 
-								lvlData.maGridZonePrimary[gridIndex].mLinkedWithGridTile.Set(System.Convert.ToInt32(values[1]),System.Convert.ToInt32(values[2]));
+								lvlData.maGridZonePrimary[gridIndex].mLinkedWithGridTile.Set(System.Convert.ToInt32(values[values.Length - 2]),System.Convert.ToInt32(values[values.Length - 1]));
 							}
 						}
 					}
