@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -175,6 +176,19 @@ public class EnemyTests : GameSession
 		Assert.NotSame(hero, Hero());
 		Assert.Equal(GridTile.StarterType.HeroSpawner, Hero().pathGridNodeCurrent.mDesc.mStartsWith);
 		Assert.True(GameControl.Instance.IsPlaying());
+	}
+
+	[Fact]
+	public void TheSmackTalkHasATenthTauntOnceAllNineAreUsed()
+	{
+		Boot();
+		SmackTalkWidget widget = UIController.Instance.GetWidget<SmackTalkWidget>();
+		for (int i = 0; i < 9; i++)
+		{
+			widget.ShowAndReturnTime();
+			Engine.Run(0.5f);
+		}
+		Assert.True(Task.Run(() => widget.ShowAndReturnTime()).Wait(5000));
 	}
 
 	[Fact]

@@ -15,7 +15,7 @@ public class SmackTalkWidget : WidgetBase, ILbEventListener
 	[SerializeField]
 	private UISpriteAnimation _faceSpriteAnimation;
 
-	private readonly List<Pair<int, int>> _smacktalkIndicesUsed = new List<Pair<int, int>>(); // This list keeps track of smacktalk that's used for display on the in-game HUD. it resets itself on a loadlevel command
+	private readonly List<Pair<int, int>> _smacktalkIndicesUsed = new List<Pair<int, int>>(); // This list keeps track of smacktalk that's used for display on the in-game HUD. it resets itself on a loadlevel command or once all are used
 	
 	/// <summary>
 	/// Face sprite suffixes for each smack talk combination.
@@ -46,6 +46,11 @@ public class SmackTalkWidget : WidgetBase, ILbEventListener
 
 		// generate a sentence structure
 		Pair<int, int> smackTalk = new Pair<int, int>(UnityEngine.Random.Range(1, 4), UnityEngine.Random.Range(1, 4));
+
+		if (_smacktalkIndicesUsed.Count == _smackTalkFaceIndex.Length)
+		{
+			_smacktalkIndicesUsed.Clear();
+		}
 
 		while(!_smacktalkIndicesUsed.All(t => t.First != smackTalk.First || t.Second != smackTalk.Second))
 		{
