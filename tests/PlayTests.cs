@@ -173,4 +173,16 @@ public class PlayTests : GameSession
 		Assert.Equal("TXTID_LOSE_TIME", GameControl.Objectives().GetLossTextID());
 		Assert.InRange(Time.time - start, 55f, 70f);
 	}
+
+	[Fact]
+	public void OnAMoveLimitedLevelTheRoundIsLostWhenTheMovesRunOut()
+	{
+		LevelData.Instance.mLimitType = Game.LimitType.Moves;
+		GameControl.Objectives().SetMovesRemaining(2);
+		Hold(KeyCode.RightArrow, tile => GameControl.Instance.CurrentStateName() == "GameControlStateGameOver");
+
+		Assert.Equal("GameControlStateGameOver", GameControl.Instance.CurrentStateName());
+		Assert.Equal("TXTID_LOSE_MOVES", GameControl.Objectives().GetLossTextID());
+		Assert.Equal(0, GameControl.Objectives().GetMovesRemaining());
+	}
 }

@@ -775,6 +775,14 @@ public class GameObjective : MonoBehaviour, ILbEventListener
 			return true;
 		}
 		
+		// Out of moves...
+		if (MonoSingleton<LevelData>.Instance.IsGameLimitType(Game.LimitType.Moves) && 
+				mMovesRemaining <= 0)
+		{
+			SetLossTextID("TXTID_LOSE_MOVES");
+			return true;
+		}
+		
 		return false;
 	}
 
