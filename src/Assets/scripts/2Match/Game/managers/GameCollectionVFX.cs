@@ -210,7 +210,7 @@ public class GameCollectionVFX : MonoBehaviour, ILbEventListener
 		for(int i = maVFXInstActor.FirstItemIndex(); i > -1; i = maVFXInstActor.NextItemIndex(i))
 		{
 			ParticleSystem sys = maVFXInstActor[i];
-			if(sys.transform.parent == actor.transform)
+			if(sys != null && sys.transform.parent == actor.transform)
 			{
 				UnparentVFX(sys);
 				if(sys.loop)
