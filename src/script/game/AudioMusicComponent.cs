@@ -92,6 +92,7 @@ public class AudioMusicComponent : MonoSingleton<AudioMusicComponent>
     private IEnumerator Duck(float time, float volume)
     {
         var originalVolume = 0.5f;
+        var duckedSource = _playingSource;
 
         if(_playingSource != null)
         {
@@ -104,7 +105,7 @@ public class AudioMusicComponent : MonoSingleton<AudioMusicComponent>
         }
 
         yield return new WaitForSeconds(time);
-        _playingSource.volume = originalVolume;
+        duckedSource.volume = originalVolume;
 
     }
 
