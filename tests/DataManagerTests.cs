@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -26,6 +27,24 @@ public class DataManagerTests
 		finally
 		{
 			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void TuningFloatsReadAndWriteTheSameUnderACommaDecimalLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			TuningBag bag = new TuningBag("{\"Version\": 1, \"Bag\": {\"speed\": \"1.5\"}}");
+			Assert.Equal(1.5f, bag.GetFloat("speed"));
+			bag.SetFloat("speed", 2.25f);
+			Assert.Equal("2.25", bag.GetString("speed"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

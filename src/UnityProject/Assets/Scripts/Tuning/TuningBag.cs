@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 
@@ -58,12 +59,12 @@ public class TuningBag
 
 	public float GetFloat(string key)
 	{
-		return _bag.Bag.ContainsKey(key) ? float.Parse(_bag.Bag[key]) : 0;
+		return _bag.Bag.ContainsKey(key) ? float.Parse(_bag.Bag[key], CultureInfo.InvariantCulture) : 0;
 	}
 
 	public void SetFloat(string key, float value)
 	{
-		_bag.Bag[key] = value.ToString();
+		_bag.Bag[key] = value.ToString(CultureInfo.InvariantCulture);
 	}
 
 	public void SaveBagToDisk(string filePath)
