@@ -57,6 +57,18 @@ public class FrontEndTests : GameSession
 	}
 
 	[Fact]
+	public void TheSavedLivesAreReadBackAndALostLevelCostsOne()
+	{
+		File.WriteAllText(Path.Combine(mData, "p.dat"), "{\"Lives\":3,\"Avatar\":\"Male\",\"MuteSfx\":false,\"MuteMusic\":false}");
+		Boot();
+		LansaLix.FileSystem.PlayerData player = AppConfig.Instance.DataManager.LocalPlayerData;
+		Assert.Equal(3, player.Lives);
+
+		player.LoseLevel(1);
+		Assert.Equal(2, player.Lives);
+	}
+
+	[Fact]
 	public async Task LeaderboardShowsTheStoredScoresAndDoneGoesBack()
 	{
 		Boot();

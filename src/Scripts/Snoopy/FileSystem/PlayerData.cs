@@ -49,14 +49,14 @@ namespace LansaLix.FileSystem
 		{
 			get
 			{
-				return MAX_LIVES;
+				return GetValue("Lives", MAX_LIVES);
 			}
 
 			set
 			{
 				int priorLives = Lives;
 				SetValue("Lives", Mathf.Clamp(value, 0, MaxLives));
-				if (priorLives != Lives)
+				if (priorLives != Lives && MonoSingleton<LbEventSys>.Instance != null)
 				{
 					MonoSingleton<LbEventSys>.Instance.Broadcast(LbEventID.PlayerLivesChanged, Lives, 0);
 				}
