@@ -213,6 +213,8 @@ public class EnemyTests : GameSession
 
 		RunUntil(() => GameObject.Find("Hero_Female(Clone)") != null, 8f);
 		Assert.InRange(Time.time - begin, 5.9f, 6.1f);
+		Engine.Run(1.5f);
+		Assert.Equal(1f, Hero().GetSprite().alpha);
 		Assert.Equal(ActorHero.HeroType.RalraFen, Hero().mHeroType);
 		RunUntil(() => Hero().mHeroType != ActorHero.HeroType.RalraFen, 3f);
 		Assert.InRange(Time.time - begin, 7.9f, 8.1f);

@@ -317,6 +317,7 @@ public class GameAnimSequencer : MonoBehaviour
 	public void BlinkEnd()
 	{
 		mBlinkCount 	= 0;
+		mAlphaCurrent 	= 1f;
 		mSprite.alpha 	= 1f;
 	}
 
