@@ -168,7 +168,7 @@ public class GameAnimState
 				case TriggerParamType.BoolParam:
 				{
 					bool setting = animator.GetBool(mHashParamName);
-					if (setting != false)
+					if (setting == triggerBoolValue)
 						return true;
 				}
 				break;
