@@ -193,6 +193,7 @@ namespace LansaLix.FileSystem
 			else
 			{
 				LogVerbose("UpdateLocalUser(): Existing local player data; merging.");
+				LocalPlayerData.ParseUser = newUser;
 			}
 
 			UnityMainThreadRunner.Run(() => { SaveLocalPlayer(); });
