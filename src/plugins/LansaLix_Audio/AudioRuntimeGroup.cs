@@ -41,7 +41,7 @@ namespace LansaLix.Audio
         public AudioClip GetRandomClip()
         {
             var randIndex = UnityEngine.Random.Range(0, _audioRuntimeObjects.Count);
-            return _audioRuntimeObjects[randIndex].AudioClip;
+            return GetClipWithIndex(randIndex);
         }
 
         public void Dispose()
