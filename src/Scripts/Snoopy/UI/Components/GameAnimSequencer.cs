@@ -81,7 +81,8 @@ public class GameAnimSequencer : MonoBehaviour
 
 	public void Reset()
 	{
-		BlinkEnd();
+		if (mSprite != null)
+			BlinkEnd();
 	}
 
 	public void SetStateParamsIdle(string nameAnimState)
