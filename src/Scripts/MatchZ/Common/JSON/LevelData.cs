@@ -347,7 +347,7 @@ public class LevelData : MonoSingleton<LevelData>
 		LbResource.RemovePersistentDataTable(filename);
 		
 		// TMX has been integrated
-		LoadLevelTMXMap(levelToLoad, lvlData);
+		bool mapLoaded = LoadLevelTMXMap(levelToLoad, lvlData);
 		
 		// initial scroll positions set to the top left
 		lvlData.ScrollPosColumn = 0;
@@ -356,7 +356,7 @@ public class LevelData : MonoSingleton<LevelData>
 		ValidateLevelData(lvlData);
 		
 		LbCodeTimer.EndLogResult("LevelData::LoadLevelAsset");
-		return true;
+		return mapLoaded;
 	}
 	
 	
