@@ -72,7 +72,7 @@ public class AudioMusicComponent : MonoSingleton<AudioMusicComponent>
         set
         {
             if (_playingSource == null || _playingSourceSpecial == null) return;
-            _playingSource.volume = (value ? 0f : 0.5f);
+            _playingSource.volume = (value || _mute ? 0f : 0.5f);
             _playingSourceSpecial.volume = (value ? 0.5f : 0f);
         }
     }
