@@ -28,7 +28,7 @@ public class InitialBoot : MonoBehaviour
 			_faderMeshRenderer.material.SetColor( "_AlphaColor", Color.Lerp( _invisibleColor, Color.black, t ) );
 			yield return false;
 		}
-		_faderMeshRenderer.material.color = Color.black;
+		_faderMeshRenderer.material.SetColor( "_AlphaColor", Color.black );
 
 		// Logo toggle
 		_lansaLixLogo.gameObject.SetActive(false);
