@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -178,6 +179,19 @@ public class EnemyTests : GameSession
 	}
 
 	[Fact]
+	public void TheSmackTalkHasATenthTauntOnceAllNineAreUsed()
+	{
+		Boot();
+		SmackTalkWidget widget = UIController.Instance.GetWidget<SmackTalkWidget>();
+		for (int i = 0; i < 9; i++)
+		{
+			widget.ShowAndReturnTime();
+			Engine.Run(0.5f);
+		}
+		Assert.True(Task.Run(() => widget.ShowAndReturnTime()).Wait(5000));
+	}
+
+	[Fact]
 	public void ThePowerupMakesTheHeroTheRalraFenThatEatsTheEnemiesItTouchesUntilTheTimeRunsOut()
 	{
 		StartLevel();
@@ -199,6 +213,8 @@ public class EnemyTests : GameSession
 
 		RunUntil(() => GameObject.Find("Hero_Female(Clone)") != null, 8f);
 		Assert.InRange(Time.time - begin, 5.9f, 6.1f);
+		Engine.Run(1.5f);
+		Assert.Equal(1f, Hero().GetSprite().alpha);
 		Assert.Equal(ActorHero.HeroType.RalraFen, Hero().mHeroType);
 		RunUntil(() => Hero().mHeroType != ActorHero.HeroType.RalraFen, 3f);
 		Assert.InRange(Time.time - begin, 7.9f, 8.1f);

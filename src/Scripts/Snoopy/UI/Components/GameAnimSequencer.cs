@@ -81,7 +81,8 @@ public class GameAnimSequencer : MonoBehaviour
 
 	public void Reset()
 	{
-		BlinkEnd();
+		if (mSprite != null)
+			BlinkEnd();
 	}
 
 	public void SetStateParamsIdle(string nameAnimState)
@@ -317,6 +318,7 @@ public class GameAnimSequencer : MonoBehaviour
 	public void BlinkEnd()
 	{
 		mBlinkCount 	= 0;
+		mAlphaCurrent 	= 1f;
 		mSprite.alpha 	= 1f;
 	}
 
