@@ -142,6 +142,20 @@ public class PlayTests : GameSession
 		Assert.Equal(score + 2 * 10 + 100, Score());
 	}
 
+	// The hero arriving on a door to the zone it is in (the board's arrival call, as the framework's move states make it).
+	[Fact]
+	public void ADoorToTheZoneTheHeroIsInFadesBackToPlay()
+	{
+		GameTile door = GameControl.Board().RetrievePooledPropTile();
+		door.mTileType = global::Tile.Type.PropDoorToPrimaryZone;
+		HeroTile().OwnTile(door);
+		GameControl.Zones().OnHeroArrived(GameControl.Zones().GetPlayerHero(), HeroTile());
+		Engine.Run(1f);
+
+		Assert.False(GameControl.Board().IsBoardModeSet(Game.BoardMode.ZoneTransition));
+		Assert.DoesNotContain(Engine.AllGameObjects, go => go.name == "Fader" && go.activeInHierarchy);
+	}
+
 	[Fact]
 	public void CollectingEveryLetterOfTheFeatureWordSpawnsTheBonusTile()
 	{

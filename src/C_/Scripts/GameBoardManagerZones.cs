@@ -895,7 +895,9 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 					
 					if (zoneid == mZoneSelected.mZoneID)
 					{
-						// Same zone
+						// Same zone: no transition follows, so fade back in and resume play
+						GameControl.Board().ClearBoardMode(Game.BoardMode.ZoneTransition);
+						MonoSingleton<UIController>.Instance.StartCoroutine(MonoSingleton<UIController>.Instance.FadeBlack(true, 0.4f, null));
 						return;
 					}
 
