@@ -721,7 +721,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 			if( gridTile != null && gridTile.IsBlockedWalkableGridTile() ) 
 				return true;
 
-			if( gridTile.assignedActor != null )
+			if( gridTile != null && gridTile.assignedActor != null )
 				return true;
 
 			// all clear
