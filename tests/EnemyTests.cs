@@ -233,6 +233,7 @@ public class EnemyTests : GameSession
 		StartLevel();
 		ClearTheBoard();
 		RunUntil(() => LevelData.Instance.level == 2 && Hero() != null, 12f);
+		LevelData.Instance.maSpawnWaves[1].mCountPerSpawnMin = 2;	// the second wave comes in pairs
 		HashSet<ActorEnemy> wave = new HashSet<ActorEnemy>();
 		for (int eaten = 1; eaten <= 2; eaten++)
 		{
@@ -245,6 +246,7 @@ public class EnemyTests : GameSession
 
 		Assert.Equal(2, wave.Count);
 		RunUntil(() => Enemies().Count > 0, 20f);
+		Assert.Equal(2, Enemies().Count);
 		Assert.Equal(0, GameControl.Zones().EnemyList.killedCount);
 	}
 

@@ -232,5 +232,6 @@ public class SpawnActionTracker
         //Reset Somethings For This Zone...
         mTotalSpawnCount = 0;
         mTotalSpawnEvents = 0;
+        mCurrentCountPerSpawn = MonoSingleton<LevelData>.Instance.GetMinCountPerSpawn(mCurrentWave);
     }
 }
