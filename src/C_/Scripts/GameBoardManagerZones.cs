@@ -1180,6 +1180,9 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 
 	void OnDestroy()
 	{
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.CtrlGotoInitPlay);
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.CtrlRestartPlay);
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.CtrlContinuePlay);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.ActorArrived);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.ActorDeath);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.ActorKillEnemiesInZone);
@@ -1189,10 +1192,14 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerAwardMatch);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerAwardCollection);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerAwardBooster);
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerAwardPowerup);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerTookAction);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.PlayerToolFinished);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.EnemyHoldBegin);
 		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.EnemyHoldEnd);
+
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.ZoneScrollEnd);
+		MonoSingleton<LbEventSys>.Instance.RemoveListener(this, LbEventID.ZoneLockExit);
 	}
 
 
