@@ -155,4 +155,15 @@ public class Match3Tests : GameSession
 			}
 		}
 	}
+
+	[Fact]
+	public void TheTileSetFindsTheGemOfEachMatchType()
+	{
+		TileSet.ID id;
+		for (int i = 0; i < TileSet.msCountBasicTiles; i++)
+		{
+			Assert.True(LevelData.Instance.GetTileSet().FindTileSetID(Tile.Type.Basic, Tile.MatchType.Matches_A + i, out id));
+			Assert.Equal(TileSet.BasicTileIDFirst + i, id);
+		}
+	}
 }

@@ -354,7 +354,7 @@ public class TileSet : GameCollection
         for (int ii=(int)(GameTileFirst); ii<=(int)(GameTileLast); ++ii)
         {
             Tile.Type   theType = (Tile.Type)LbUtil.FindIndexFromHashCodeInList(tileTypeHashcode[ii], msTileTypeNameList);
-            if (typeFind == theType)
+            if (typeFind == theType && matchTypeFind == tileMatchType[ii])
             {
                 desiredID = (ID)ii;
                 return (true);
@@ -544,7 +544,7 @@ public class TileSet : GameCollection
                 continue;   // do not spawn special tile type when weight is 0, primarily used for edge cases like wrap
             }
 
-            if (FindTileSetID(desiredType, Tile.MatchType.UNCLASSIFIED, out desiredSpecialID))
+            if (FindTileSetID(desiredType, GetMatchType((ID)((int)BasicTileIDFirst + ii)), out desiredSpecialID))
             {
                 bagSpecialTileScore.Add(desiredSpecialID, 1);
             }
@@ -570,7 +570,7 @@ public class TileSet : GameCollection
                 continue;   // do not spawn collectible where basic weight is 0, primarily used for edge cases like wrap
             }
 
-            if (FindTileSetID(desiredType, Tile.MatchType.UNCLASSIFIED, out desiredCollectID))
+            if (FindTileSetID(desiredType, GetMatchType((ID)((int)BasicTileIDFirst + ii)), out desiredCollectID))
             {
                 bagCollectTile.Add(desiredCollectID, 1);
             }
@@ -622,7 +622,7 @@ public class TileSet : GameCollection
                 continue;   // do not spawn barricade prop where basic weight is 0, primarily used for edge cases like wrap
             }
 
-            if (FindTileSetID(desiredType, Tile.MatchType.UNCLASSIFIED, out desiredTileSetID))
+            if (FindTileSetID(desiredType, GetMatchType((ID)((int)BasicTileIDFirst + ii)), out desiredTileSetID))
             {
                 bagPropTileBarricade.Add(desiredTileSetID, MonoSingleton<LevelData>.Instance.maBasicTileWeight[ii]);
             }
