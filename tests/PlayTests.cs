@@ -142,6 +142,17 @@ public class PlayTests : GameSession
 		Assert.Equal(score + 2 * 10 + 100, Score());
 	}
 
+	[Fact]
+	public void ALetterClearedWithNoTextIsNoLongerHeldNorCollected()
+	{
+		Tile(4, 6).SetVirtualPowerup(null);
+		Assert.False(Tile(4, 6).IsHoldingVirtualPowerup());
+
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
+		Engine.Run(0.05f);
+		Assert.Equal(50, Score());
+	}
+
 	// The hero arriving on a door to the zone it is in (the board's arrival call, as the framework's move states make it).
 	[Fact]
 	public void ADoorToTheZoneTheHeroIsInFadesBackToPlay()

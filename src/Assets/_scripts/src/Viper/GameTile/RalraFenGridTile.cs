@@ -83,6 +83,7 @@ public class RalraFenGridTile : GridTile
 
         if (string.IsNullOrEmpty(text))
         {
+            mVirtualPowerUp = Tile.Type.UNTYPED;
             SetUILabelText(" "); // Space character so that unity label bounds dont destabilize
         }
         else if (mText == "0" || mText == "1")
