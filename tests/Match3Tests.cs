@@ -157,6 +157,20 @@ public class Match3Tests : GameSession
 	}
 
 	[Fact]
+	public void APropTileHoldsItsCellsPropSlotUntilItIsDespawned()
+	{
+		GridTile cell = Board.GetGridTileAtGPos(2, 2);
+		GameTile prop = Board.RetrievePooledPropTile();
+		Board.ChangeGameTile(prop, TileSet.ID.Prop01);
+		Board.PutGameTileOnGPos(prop, 2, 2);
+		Assert.Same(prop, cell.GetOwnedTileBySlot(GridTile.OwnedSlot.PropStatic));
+
+		prop.DespawnTile();
+		Assert.Null(cell.GetOwnedTileBySlot(GridTile.OwnedSlot.PropStatic));
+		Assert.Null(prop.mParentGridTile);
+	}
+
+	[Fact]
 	public void TheTileSetFindsTheGemOfEachMatchType()
 	{
 		TileSet.ID id;

@@ -968,6 +968,10 @@ public class GridTile : Tile
 		{
 			slot = OwnedSlot.PowerupDropped;
 		}
+		else if (tile.IsPropTile() && !tile.IsDirectlyMatchable() && !tile.IsIndirectlyMatchable())
+		{
+			slot = OwnedSlot.PropStatic;
+		}
 
 		if (tile == maOwnedTile[(int)slot])
 		{
