@@ -328,7 +328,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 			{
 				int col = gridTile.mGPos.mCol;
 				int row = gridTile.mGPos.mRow;
-				bool checkDiagonals = false;
+				bool checkDiagonals = true;
 
 				// right
 				GridTile siblingGT = maGridTiles.GetItem(col+1, row);
@@ -885,7 +885,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 	{
 		if( maWalkableGridTiles.Count > 0 )
 		{
-			int randomIndex = UnityEngine.Random.Range( 0, maWalkableGridTiles.Count-1 );
+			int randomIndex = UnityEngine.Random.Range( 0, maWalkableGridTiles.Count );
 			GridTile destination = maWalkableGridTiles[ randomIndex ];
 
 			if( mPathSearch.FindPath( actor.mCurrentGridPathNode, destination, ref actor.mPathFollowing ) )
@@ -918,7 +918,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 
 		if( maSearchResultGridTiles.Count > 0 )
 		{
-			int randomIndex = UnityEngine.Random.Range( 0, maSearchResultGridTiles.Count-1 );
+			int randomIndex = UnityEngine.Random.Range( 0, maSearchResultGridTiles.Count );
 			GridTile destination = maSearchResultGridTiles[ randomIndex ];
 
 			if( mPathSearch.FindPath( actor.mCurrentGridPathNode, destination, ref actor.mPathFollowing ) )
@@ -1323,6 +1323,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 			{
 				actor.SetTarget( target );
 				actor.StartFollowingPath( target.mCurrentGridPathNode );
+				return true;
 			}
 		}
 
