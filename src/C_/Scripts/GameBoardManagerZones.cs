@@ -278,7 +278,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 		{
 			ability.DeinitForLevel();
 			mToolTracker.RemoveItem(ability);
-			Object.DestroyImmediate(ability);
+			Object.DestroyImmediate(ability.gameObject);
 			ability = mToolTracker.NextItem();
 		}
 	}
