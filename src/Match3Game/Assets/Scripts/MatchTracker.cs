@@ -194,7 +194,7 @@ public class MatchTracker
 		if (tile == null)
 			return(false);
 
-		if( matchCountTotal + 1 < mMatchingTile.Length )
+		if( matchCountTotal < mMatchingTile.Length )
 		{
 			if( forceMatchTypeOfAward != 0 )
 			{

@@ -74,6 +74,7 @@ public class NearMatchTracker : LbManagedArray<TileTriplet>
 		}
 
 		ResetTestPattern();
+		mTriplet.mMotion = motion;
 		
 		GridTile	testGrid	= null;
 		GameTile	testGame	= null;
@@ -382,7 +383,7 @@ public class NearMatchTracker : LbManagedArray<TileTriplet>
 		Tile.MatchType mt = tileSet.GetMatchType( tileSetID );
 	
 		int retryCount=0;
-		while ( ++retryCount < BoardManager.msMaxRetry && (mt == m1 || mt == m2 || mt == m3 || mt == m4 || mt == m5 || mt == m6) )
+		while ( (mt == m1 || mt == m2 || mt == m3 || mt == m4 || mt == m5 || mt == m6) && ++retryCount < BoardManager.msMaxRetry )
 		{
 			tileSetID = tileGen.NextItem();
 			mt = tileSet.GetMatchType( tileSetID );
