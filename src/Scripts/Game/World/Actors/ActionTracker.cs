@@ -91,8 +91,8 @@ public class ActionTracker
     {
         if(mGameFlow == Game.Flow.Realtime)
         {
-            return mTimer.GetTimeRemainingInSecs() / mTimerDelay;
+            return mTimerDelay > 0f ? mTimer.GetTimeRemainingInSecs() / mTimerDelay : 0f;
         }
-        return ((float)(mActionPointsNeeded - mActionPoints)) / ((float)mActionPointsNeeded);
+        return mActionPointsNeeded > 0 ? ((float)(mActionPointsNeeded - mActionPoints)) / ((float)mActionPointsNeeded) : 0f;
     }
 }
