@@ -149,6 +149,31 @@ public class PlayTests : GameSession
 	}
 
 	[Fact]
+	public void ALetterClearedWithNoTextIsNoLongerHeldNorCollected()
+	{
+		Tile(4, 6).SetVirtualPowerup(null);
+		Assert.False(Tile(4, 6).IsHoldingVirtualPowerup());
+
+		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
+		Engine.Run(0.05f);
+		Assert.Equal(50, Score());
+	}
+
+	// The hero arriving on a door to the zone it is in (the board's arrival call, as the framework's move states make it).
+	[Fact]
+	public void ADoorToTheZoneTheHeroIsInFadesBackToPlay()
+	{
+		GameTile door = GameControl.Board().RetrievePooledPropTile();
+		door.mTileType = global::Tile.Type.PropDoorToPrimaryZone;
+		HeroTile().OwnTile(door);
+		GameControl.Zones().OnHeroArrived(GameControl.Zones().GetPlayerHero(), HeroTile());
+		Engine.Run(1f);
+
+		Assert.False(GameControl.Board().IsBoardModeSet(Game.BoardMode.ZoneTransition));
+		Assert.DoesNotContain(Engine.AllGameObjects, go => go.name == "Fader" && go.activeInHierarchy);
+	}
+
+	[Fact]
 	public void CollectingEveryLetterOfTheFeatureWordSpawnsTheBonusTile()
 	{
 		Hold(KeyCode.RightArrow, tile => tile.mGPos.mCol == 5);
