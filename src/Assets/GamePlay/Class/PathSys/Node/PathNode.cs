@@ -217,7 +217,7 @@ public class PathNodeTracker<T> : LbManagedArray<T> where T : PathNode, new()
                 if (mList[idx] == location)
                 {
                     idx = NextTrackedIndex( idx );
-                    return mList[idx] as PathNode;
+                    return mList[idx];
                 }
             }
         }
@@ -240,7 +240,7 @@ public class PathNodeTracker<T> : LbManagedArray<T> where T : PathNode, new()
             {
                 if ( entry.IsNodeOn() && entry == node )
                 {
-                    return entry as PathNode;
+                    return entry;
                 }
             }
         }
