@@ -17,13 +17,13 @@ public class SpawnNode : PathNode
 
     public bool      IsConnectedToPathGraph() { return (mNearestPathNode != null); } 
 
-    public void      ConnectToPathGraph( LbGraph mPathGraph )
+    public void      ConnectToPathGraph( LbGraph pathGraph )
     {
         GridTile closestTile = MonoSingleton<GameControl>.Instance.mGameBoard.FindClosestWalkableGridTileTo( this );
         if (closestTile != null)
         {
             mNearestPathNode    = closestTile;
-            mPathGraph.AddDirectedEdge(this, closestTile);
+            pathGraph.AddDirectedEdge(this, closestTile);
         }
     }
 
