@@ -38,7 +38,7 @@ public class LbInterp
 
 	public LbInterp() {}
 
-	public LbInterp( eType interpType, float interpolant=0.0f, float minInterpDelta=0.00001f )
+	public LbInterp( eType interpType, float interpolant=0.0f, float minInterpDelta=LbConfig.epsilon )
 	{
 		Set( interpType, interpolant, minInterpDelta );
 	}
@@ -56,7 +56,7 @@ public class LbInterp
 		m_fTime = m_fTimeMax;
 	}
 
-	public void Set( eType interpType, float interpolant=0.0f, float minInterpDelta=0.00001f )
+	public void Set( eType interpType, float interpolant=0.0f, float minInterpDelta=LbConfig.epsilon )
 	{
 		if( interpolant == 0.0f ) {
 			mInterpType = eType.kITNone;
