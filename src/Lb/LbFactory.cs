@@ -48,7 +48,6 @@ public class LbFactory<KeyType, GeneralProduct>
 		SpecificProduct product;
 
 		if( defaultValForRefType != null ) {
-			defaultValForRefType = default(SpecificProduct);
 			product = defaultValForRefType;
 		}
 		else {
