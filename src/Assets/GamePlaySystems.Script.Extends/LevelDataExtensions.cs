@@ -90,9 +90,9 @@ public static class LevelDataExtensions
 		// Process first map layer for tile patterns/backgrounds
 		//
 		TMXJson.TMXLayer layer = map.Layers[ 0 ];
-		for (int x = 0; x < (int)map.Width; x++)
+		for (int x = 0; x < map.Width; x++)
 		{
-			for (int y = 0; y < (int)map.Height; y++)
+			for (int y = 0; y < map.Height; y++)
 			{
 				int thisTileIndex = layer.GetTileIndex(x,y);
 				if (LbUtil.INRANGE(thisTileIndex, 0, maTMXTileNames.Length))
