@@ -7,8 +7,8 @@ public static class UIStringUtil
 		switch (MonoSingleton<GameControl>.Instance.mGameObjective.GetGameMode())
 		{
 			case Game.Mode.GuildChallenge:
-				string oss = Localization.Get("TXTID_OBJECTIVE_SCORE");
-				return FormatObjective(oss, levelData.mGoalMinScore);
+				string scoreString = Localization.Get("TXTID_OBJECTIVE_SCORE");
+				return FormatObjective(scoreString, levelData.mGoalMinScore);
 				
 			case Game.Mode.MonsterMatch:
 				string monsterMatchString = Localization.Get("TXTID_OBJECTIVE_DESTROY");
@@ -19,21 +19,21 @@ public static class UIStringUtil
 				return FormatObjective(excavationString, MonoSingleton<GameControl>.Instance.mGameObjective.GetSlatesTotal());
 
 			case Game.Mode.StatueCollection:
-				string cgs = Localization.Get("TXTID_OBJECTIVE_STATUE");
-				return FormatObjective(cgs, MonoSingleton<GameControl>.Instance.mGameObjective.GetCollectibleStatuesTotal());
+				string statueString = Localization.Get("TXTID_OBJECTIVE_STATUE");
+				return FormatObjective(statueString, MonoSingleton<GameControl>.Instance.mGameObjective.GetCollectibleStatuesTotal());
 
 			case Game.Mode.TreasureDrop:
-				string tds = Localization.Get("TXTID_OBJECTIVE_DROP");
-				return FormatObjective(tds, MonoSingleton<GameControl>.Instance.mGameObjective.GetTreasuresTotal());
+				string treasureString = Localization.Get("TXTID_OBJECTIVE_DROP");
+				return FormatObjective(treasureString, MonoSingleton<GameControl>.Instance.mGameObjective.GetTreasuresTotal());
 
 			case Game.Mode.TreasureRaid:
-				string tks = "TXTID_OBJECTIVE_TREASURE";
+				string treasureTextID = "TXTID_OBJECTIVE_TREASURE";
 				if (MonoSingleton<GameControl>.Instance.mGameObjective.GetTreasuresTotal() == 1)
 				{
-					tks += "_SINGLE";
+					treasureTextID += "_SINGLE";
 				}
-				tds = Localization.Get(tks);
-				return FormatObjective(tds, MonoSingleton<GameControl>.Instance.mGameObjective.GetTreasuresTotal());
+				treasureString = Localization.Get(treasureTextID);
+				return FormatObjective(treasureString, MonoSingleton<GameControl>.Instance.mGameObjective.GetTreasuresTotal());
 
 			default:
 				return "CRITICAL ERROR: Can't deduce game mode.";
