@@ -258,7 +258,7 @@ public class UIController : MonoSingleton<UIController>, ILbEventListener
 
     public T GetScreen<T>() where T : ScreenBase
     {
-        ScreenBase screen = _screens.First(hud1 => hud1 is T);
+        ScreenBase screen = _screens.First(s => s is T);
         if (screen == null)
         {
             LbUtil.Error("Can't find screen with type: " + typeof(T));
