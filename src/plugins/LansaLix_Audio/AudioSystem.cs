@@ -63,8 +63,8 @@ namespace LansaLix.Audio
             
             if (!forcePlay && _lastCuePlayTime.ContainsKey(cueName))
             {
-                var timeSinceLastPlay = _lastCuePlayTime[cueName];
-                var delta = Time.time - timeSinceLastPlay;
+                var lastPlayTime = _lastCuePlayTime[cueName];
+                var delta = Time.time - lastPlayTime;
 
                 if (delta <= PLAY_COOLDOWN_TIME_SECS)
                     return null;
