@@ -110,20 +110,17 @@ public class GameAnimSequencer : MonoBehaviour
 
 	public bool TriggerInt(string paramName, int setting, Mode mode=Mode.Default)
 	{
-		GameAnimState a = FindAnimStateEntry(paramName, setting);
-		return Trigger(a, mode);
+		return Trigger(FindAnimStateEntry(paramName, setting), mode);
 	}
 
 	public bool TriggerFloat(string paramName, float setting, Mode mode=Mode.Default)
 	{
-		GameAnimState a = FindAnimStateEntry(paramName, setting);
-		return Trigger(a, mode);
+		return Trigger(FindAnimStateEntry(paramName, setting), mode);
 	}
 
 	public bool TriggerBool(string paramName, bool setting, Mode mode=Mode.Default)
 	{
-		GameAnimState a = FindAnimStateEntry(paramName, setting);
-		return Trigger(a, mode);
+		return Trigger(FindAnimStateEntry(paramName, setting), mode);
 	}
 
 	public bool Trigger(GameAnimState stateTarget, Mode mode=Mode.Default)
