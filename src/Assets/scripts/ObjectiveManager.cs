@@ -510,8 +510,7 @@ public class GameObjective : MonoBehaviour, ILbEventListener
 
 	public bool HasFailedObjectives()
 	{
-		bool lose = (mLivesRemaining <= 0);
-		return lose;
+		return (mLivesRemaining <= 0);
 	}
 
 	///////////////////////////////////////////////////////////////////////////
