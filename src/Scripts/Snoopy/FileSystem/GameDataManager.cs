@@ -177,7 +177,7 @@ namespace LansaLix.FileSystem
 		{
 			LogVerbose("CreateNewPlayerData()");
 			LocalPlayerData = new PlayerData();
-			LocalPlayerData.Lives = 5;
+			LocalPlayerData.Lives = PlayerData.MAX_LIVES;
 			WriteSaveToDisk();
 		}
 
