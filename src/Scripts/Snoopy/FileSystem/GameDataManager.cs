@@ -7,12 +7,10 @@ using System.IO;
 using System.Linq;
 using Debug = UnityEngine.Debug;
 using System.Threading;
-using MapExtensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Parse;
 using LansaLix.Audio;
-using VectorUtils;
 
 namespace LansaLix.FileSystem
 {
