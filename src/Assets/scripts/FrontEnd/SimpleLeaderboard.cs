@@ -20,7 +20,7 @@ public class SimpleLeaderboard
 
         var query = new ParseQuery<SimpleLeaderboardEntry>().OrderByDescending("Score").Limit(10);
 
-        var findTask = query.FindAsync().ContinueWith(t =>
+        query.FindAsync().ContinueWith(t =>
         {
             if (t.IsFaulted) { return; }
             LeaderboardEntries = t.Result.ToList();
