@@ -56,12 +56,12 @@ public class AppConfig : MonoSingleton<AppConfig>
 		iCount = LbStateMachine.Factory.GetRegisteredItemCount();
 		if (iCount > 0)
 		{
-			string[] u = new string[iCount];
+			string[] stateNames = new string[iCount];
 			for (int i = 0; i < iCount; i++)
 			{
-				u[i] = LbStateMachine.Factory.GetKey(i);
+				stateNames[i] = LbStateMachine.Factory.GetKey(i);
 			}
-			return u;
+			return stateNames;
 		}
 		return null;
 	}
@@ -81,32 +81,32 @@ public class AppConfig : MonoSingleton<AppConfig>
 
 	public static string[] GetStateEditorDisplayFilters()
 	{
-		string[] u = { "All", "Control", "Board", "Tile", "Actor", "Hero" , "Enemy", "Tut"};
-		return u;
+		string[] filters = { "All", "Control", "Board", "Tile", "Actor", "Hero" , "Enemy", "Tut"};
+		return filters;
 	}
 	
 	public string[] GetSceneNamesOfType(Game.SceneType type)
 	{
 		int iCount = 0;
-		foreach (LbSceneEntry loop in mSceneManifest)
+		foreach (LbSceneEntry entry in mSceneManifest)
 		{
-			if (loop.sceneType == (int)type)
+			if (entry.sceneType == (int)type)
 			{
 				iCount++;
 			}
 		}
 		if (iCount > 0)
 		{
-			string[] u = new string[iCount];
+			string[] sceneNames = new string[iCount];
 			int i = 0;
-			foreach (LbSceneEntry loop in mSceneManifest)
+			foreach (LbSceneEntry entry in mSceneManifest)
 			{
-				if (loop.sceneType == (int)type)
+				if (entry.sceneType == (int)type)
 				{
-					u[i++] = loop.sceneName;
+					sceneNames[i++] = entry.sceneName;
 				}
 			}
-			return u;
+			return sceneNames;
 		}
 		return null;
 	}
