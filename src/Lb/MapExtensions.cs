@@ -1,4 +1,0 @@
-// Imported by GameDataManager; it holds no types.
-namespace MapExtensions
-{
-}
