@@ -235,29 +235,29 @@ public class EnemyStateFlee : ActorStateMoveToPos
 		if( target != null )
 		{
             int randNum                         = UnityEngine.Random.Range( 0, 100 );
-            BoardQuadrant gpos                  = BoardQuadrant.Quadrant1;
+            BoardQuadrant fleeQuadrant          = BoardQuadrant.Quadrant1;
             BoardQuadrant targetQuadrant        = DetermineBoardQuadrant( target );
 
 		    switch( targetQuadrant )
 		    {
 		    case BoardQuadrant.Quadrant1:
-		        gpos = randNum < 50 ? BoardQuadrant.Quadrant2 : BoardQuadrant.Quadrant4;
+		        fleeQuadrant = randNum < 50 ? BoardQuadrant.Quadrant2 : BoardQuadrant.Quadrant4;
 		        break;
 
 		    case BoardQuadrant.Quadrant2:
-		        gpos = randNum < 50 ? BoardQuadrant.Quadrant1 : BoardQuadrant.Quadrant3;
+		        fleeQuadrant = randNum < 50 ? BoardQuadrant.Quadrant1 : BoardQuadrant.Quadrant3;
 		        break;
 
 		    case BoardQuadrant.Quadrant3:
-		        gpos = randNum < 50 ? BoardQuadrant.Quadrant2 : BoardQuadrant.Quadrant4;
+		        fleeQuadrant = randNum < 50 ? BoardQuadrant.Quadrant2 : BoardQuadrant.Quadrant4;
 		        break;
 
 		    case BoardQuadrant.Quadrant4:
-		        gpos = randNum < 50 ? BoardQuadrant.Quadrant1 : BoardQuadrant.Quadrant3;
+		        fleeQuadrant = randNum < 50 ? BoardQuadrant.Quadrant1 : BoardQuadrant.Quadrant3;
 		        break;
 		    }
 
-		    BoardQuadrantToGPos( gpos, ref mGPosMin, ref mGPosMax );
+		    BoardQuadrantToGPos( fleeQuadrant, ref mGPosMin, ref mGPosMax );
 		    if( GameControl.ActiveZone().SetPathToRandomNode ( actor, mGPosMin.mCol, mGPosMin.mRow, mGPosMax.mCol, mGPosMax.mRow ) )
 		    {
 		    }
@@ -355,10 +355,10 @@ public class EnemyStateDeath : ActorStateDeath
 	// Stop neighbors from moving toward this pos
 	private void        HaltNeighbor( int col, int row )
 	{
-		GridTile                litTile         = GameControl.Board().GetGridTileAtGPos( col, row );
-		if( litTile != null )
+		GridTile                neighborTile    = GameControl.Board().GetGridTileAtGPos( col, row );
+		if( neighborTile != null )
 		{
-			Actor               actor           = litTile.assignedActor;
+			Actor               actor           = neighborTile.assignedActor;
 			if( actor != null && actor.type == Actor.Type.Enemy )
 			{
 				GridTile        destTile        = actor.PeekAtNextGridTilePathNode();
