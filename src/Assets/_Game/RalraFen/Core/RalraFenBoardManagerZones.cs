@@ -5,19 +5,19 @@ public class RalraFenBoardManagerZones : BoardManagerZones
 {
 	public override void        InitBoardZonesForLevel( )
 	{
-		BoardZone				lastZone = GetZone( BoardZone.ZoneID.PrimaryZone );
-		if( lastZone != null )
+		BoardZone				primaryZone = GetZone( BoardZone.ZoneID.PrimaryZone );
+		if( primaryZone != null )
 		{
-			lastZone.InitForLevel();
+			primaryZone.InitForLevel();
 		}
 	}
 	
 	public override void        DeinitBoardZonesForLevel( )
 	{
-		BoardZone				lastZone = GetZone( BoardZone.ZoneID.PrimaryZone );
-		if( lastZone != null )
+		BoardZone				primaryZone = GetZone( BoardZone.ZoneID.PrimaryZone );
+		if( primaryZone != null )
 		{
-			lastZone.DeinitForLevel();
+			primaryZone.DeinitForLevel();
 		}
 	}
 	
