@@ -185,9 +185,9 @@ public class HeroAbilityMove : HeroAbility
 			if( IsStatus(Status.InProgress) )
 			{
 				var	player = GetLinkedActor();
-				var	node = data.AsType<EventActor>();
+				var	actorEvent = data.AsType<EventActor>();
 
-				if( player != null && node != null && node.mSender == player )
+				if( player != null && actorEvent != null && actorEvent.mSender == player )
 				{
 					OnUseButtonFinish();
 				}
