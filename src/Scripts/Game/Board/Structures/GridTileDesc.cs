@@ -90,11 +90,11 @@ public class GridTileDesc : System.Runtime.Serialization.ISerializable
     {
         if(mStartsWith == GridTile.StarterType.SpecificPowerup)
         {
-            TileSet mTilesDB = MonoSingleton<LevelData>.Instance.GetTileSet();
-            if(mTilesDB != null)
+            TileSet tileSet = MonoSingleton<LevelData>.Instance.GetTileSet();
+            if(tileSet != null)
             {
-                Tile.Type mTileType = mTilesDB.GetTileType(mStarterGameTileID);
-                if (Tile.IsTypePowerupTreasure(mTileType))
+                Tile.Type tileType = tileSet.GetTileType(mStarterGameTileID);
+                if (Tile.IsTypePowerupTreasure(tileType))
                 {
                     return true;
                 }
