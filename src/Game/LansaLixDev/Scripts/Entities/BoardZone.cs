@@ -597,14 +597,14 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 				{
 					GridTile gridTile = maWalkableGridTiles[index];
 
-					GameTile parentTile = gridTile.GetOwnedTileBySlot( GridTile.OwnedSlot.PropStatic );
-					if( parentTile != null )
+					GameTile propTile = gridTile.GetOwnedTileBySlot( GridTile.OwnedSlot.PropStatic );
+					if( propTile != null )
 					{
 						// found a door
-						if( parentTile.mTileType == lookForDoorType )
+						if( propTile.mTileType == lookForDoorType )
 						{
 							SetProperty(Properties.MonitorSurvivorHealth);
-							SpawnActor(Actor.Type.Hero, parentTile.mParentGridTile);
+							SpawnActor(Actor.Type.Hero, propTile.mParentGridTile);
 							return;
 						}
 					}
