@@ -918,7 +918,7 @@ public class GridTile : Tile
 		if (tile == null)
 			return null;
 
-		GameTile previousOwner = null;
+		GameTile previousTile = null;
 		
 		OwnedSlot slot = DeduceSlotForGameTile(tile);
 
@@ -939,14 +939,14 @@ public class GridTile : Tile
 		    tile.mParentGridTile.DisownTile(slot);
 		}
 
-		previousOwner		= maOwnedTile[(int)slot];
-		if (previousOwner != null) previousOwner.mParentGridTile = null;
+		previousTile		= maOwnedTile[(int)slot];
+		if (previousTile != null) previousTile.mParentGridTile = null;
 		maOwnedTile[(int)slot]	= tile;
 		tile.mParentGridTile	= this;
 		tile.mWorldPosHome		= mXform.position;
 		tile.SetGridPos(mGPos);
 
-		return previousOwner;
+		return previousTile;
 	}
 
 	public void DisownTile(GameTile tile)
