@@ -71,7 +71,7 @@ public class RalraFenBoardZone : BoardZone
 
         if (maWalkableGridTiles != null && maWalkableGridTiles.Count > 0)
         {
-            int charIndex = 0;
+            int wordIndex = 0;
             ResetFeatureWords();
             for (int i = 0; i < maWalkableGridTiles.Length; i++)
             {
@@ -79,7 +79,7 @@ public class RalraFenBoardZone : BoardZone
 
                 if ((desc.mStartsWith == GridTile.StarterType.VirtualPowerupWordHorizontal ||
                      desc.mStartsWith == GridTile.StarterType.VirtualPowerupWordVertical) &&
-                   charIndex < mcMaxFeatureWords) // Only proceed if we have room in memory
+                   wordIndex < mcMaxFeatureWords) // Only proceed if we have room in memory
                 {
                     GridTile thisTile = maWalkableGridTiles[i];
                     string word = Localization.Get(MonoSingleton<LevelData>.Instance.GetFeatureWordTextID(desc.mStartsWithHashCode));
@@ -93,10 +93,10 @@ public class RalraFenBoardZone : BoardZone
                         if (nextTile != null)
                         {
                             nextTile.SetVirtualPowerup(word.Substring(wi, 1));
-                            AddFeatureWordGridTile(charIndex, nextTile);
+                            AddFeatureWordGridTile(wordIndex, nextTile);
                         }                        
                     }
-                    charIndex++;
+                    wordIndex++;
                 }
             }
         }
