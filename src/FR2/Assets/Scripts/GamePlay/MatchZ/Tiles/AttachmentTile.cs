@@ -12,11 +12,11 @@ public class AttachmentTile : Tile
 	public void ChangeAttachmentTile(Type typeDesired, MatchType matchTypeDesired)
 	{
 		TileSet tileSet = MonoSingleton<LevelData>.Instance.GetTileSet();
-		TileSet.ID dpID = TileSet.ID.INVALID;
+		TileSet.ID desiredID = TileSet.ID.INVALID;
 
-		if (tileSet.FindTileSetID(typeDesired, matchTypeDesired, out dpID))
+		if (tileSet.FindTileSetID(typeDesired, matchTypeDesired, out desiredID))
 		{
-			tileSet.ChangeTileToType(this, dpID, false);
+			tileSet.ChangeTileToType(this, desiredID, false);
 			Show();
 		}
 	}
