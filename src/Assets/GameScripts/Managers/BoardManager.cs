@@ -1587,22 +1587,22 @@ public class BoardManager : MonoBehaviour, ILbEventListener
             GridTile gridFloor = GetGridTileAtGPos(gposFloor);
             if (gridFloor != null && gridFloor.CanReceiveFallingTile())
             {
-                GameTile gameTileOnBottomDiagononal = GetGameTileAtGPos(gposFloor.mCol - 1, gposFloor.mRow - 1);
-                if (gameTileOnBottomDiagononal != null && !gameTileOnBottomDiagononal.IsDraggable())
+                GameTile gameTileOnBottomDiagonal = GetGameTileAtGPos(gposFloor.mCol - 1, gposFloor.mRow - 1);
+                if (gameTileOnBottomDiagonal != null && !gameTileOnBottomDiagonal.IsDraggable())
                 {
-                    gameTileOnBottomDiagononal = null;
+                    gameTileOnBottomDiagonal = null;
                 }
 
-                if (gameTileOnBottomDiagononal == null)
+                if (gameTileOnBottomDiagonal == null)
                 {
-                    gameTileOnBottomDiagononal = GetGameTileAtGPos(gposFloor.mCol + 1, gposFloor.mRow - 1);
-                    if (gameTileOnBottomDiagononal != null && !gameTileOnBottomDiagononal.IsDraggable())
+                    gameTileOnBottomDiagonal = GetGameTileAtGPos(gposFloor.mCol + 1, gposFloor.mRow - 1);
+                    if (gameTileOnBottomDiagonal != null && !gameTileOnBottomDiagonal.IsDraggable())
                     {
-                        gameTileOnBottomDiagononal = null;
+                        gameTileOnBottomDiagonal = null;
                     }
                 }
 
-                if (gameTileOnBottomDiagononal != null)
+                if (gameTileOnBottomDiagonal != null)
                 {
                     return gposFloor;
                 }
