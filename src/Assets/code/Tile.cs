@@ -462,7 +462,7 @@ public class Tile : PathNode, ILbEventListener
 	public bool WasMatchedThisFrame()
 	{
 		return (mMatchAwarded != Game.MatchAward.None &&
-				mMatchedOnFrame == (int)Time.frameCount);
+				mMatchedOnFrame == Time.frameCount);
 	}
 
 
@@ -522,7 +522,7 @@ public class Tile : PathNode, ILbEventListener
 		if (award > mMatchAwarded)
 		{
 			mMatchAwarded	= award;
-			mMatchedOnFrame = (int)Time.frameCount;
+			mMatchedOnFrame = Time.frameCount;
 		}
 		// only increase the amount of type change the tile will cause
 		if (Mathf.Abs(tileTypeChangeAmount) > Mathf.Abs( (float)mTileTypeChangeAmount))

@@ -202,7 +202,7 @@ public class Actor
     public GridTile pathGridNodeCurrent
     {
         get { return mCurrentGridPathNode; }
-        set { mCurrentGridPathNode = value as GridTile; }
+        set { mCurrentGridPathNode = value; }
     }
 
     public GridTile pathGridNodeNext

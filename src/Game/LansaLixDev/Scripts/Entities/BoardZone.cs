@@ -71,7 +71,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 	protected Status			mStatus;			// current status of zone
 
 	protected BoardPanelWidget			mBoardPanelWidget;				// this is the ui overlay that will control scrolling and the display of the gridtiles for this zone
-	protected LbSearchBreadthFirst<PathNode>	mPathSearch = new LbSearchBreadthFirst<PathNode>((int)LevelData.msMaxColumns * (int)LevelData.msMaxRows);					// searchable pathnode graph
+	protected LbSearchBreadthFirst<PathNode>	mPathSearch = new LbSearchBreadthFirst<PathNode>(LevelData.msMaxColumns * LevelData.msMaxRows);					// searchable pathnode graph
 
 	protected LbGraph					mPathGraph;						// searchable pathnode graph
 	protected PathNodeTracker<GridTile>	mEnemySpawnNodes = new PathNodeTracker<GridTile>();		// all enemy spawners for this zone
@@ -144,8 +144,8 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 			GridTile startNode = GetHeroStartPathNode();
 			if( startNode != null )
 			{
-				int col = (startNode.mGPos.mCol / (int)LevelData.msMaxColumnsOnScreen) * ((int)LevelData.msMaxColumnsOnScreen-1);
-				int row = (startNode.mGPos.mRow / (int)LevelData.msMaxRowsOnScreen) * ((int)LevelData.msMaxRowsOnScreen-1);
+				int col = (startNode.mGPos.mCol / LevelData.msMaxColumnsOnScreen) * (LevelData.msMaxColumnsOnScreen-1);
+				int row = (startNode.mGPos.mRow / LevelData.msMaxRowsOnScreen) * (LevelData.msMaxRowsOnScreen-1);
 
 				mBoardPanelWidget.ResetScrollPos( col, row );
 			}
@@ -415,7 +415,7 @@ public class BoardZone : MonoBehaviour, ILbEventListener
 			  )
 			{
 				// index will be turned into a different theoretical value based upon the first element of the waypoint tier
-				int index = (byte)(behaviorType - GridTile.msWaypointFirst);
+				int index = behaviorType - GridTile.msWaypointFirst;
 
 				// inject node into tracker
 				tracker.AddNodeAtIndex( gridTile, index );
