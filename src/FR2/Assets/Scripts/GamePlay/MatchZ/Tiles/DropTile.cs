@@ -96,7 +96,7 @@ public class DropTile : GameTile
 	}
 	
 	// EVENT Handler.
-	public override bool NotifyEvent(global::LbEventID eventID, LbEventData data = null)
+	public override bool NotifyEvent(LbEventID eventID, LbEventData data = null)
 	{
 		if (!IsInPlay())	// out of play objects can't respond.
 			return false;
