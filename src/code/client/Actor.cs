@@ -431,7 +431,7 @@ public class Actor
             return true;
         if(mActorMatchType == Tile.MatchType.Matches_NONE)
             return false;
-        return LbUtil.INRANGE((int)mActorMatchType, 2, 11);
+        return LbUtil.INRANGE((int)mActorMatchType, (int)Tile.MatchType.Matches_A, (int)Tile.MatchType.Matches_J);
     }
 
     public bool IsIndirectlyMatchable()

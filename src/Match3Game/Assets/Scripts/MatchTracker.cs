@@ -189,14 +189,14 @@ public class MatchTracker
 	/// <summary>
 	/// Add match to list without verification
 	/// </summary>
-	public bool AddMatch( Tile tile, Tile.MatchType forceMatchTypeOfAward=0 )
+	public bool AddMatch( Tile tile, Tile.MatchType forceMatchTypeOfAward=Tile.MatchType.UNCLASSIFIED )
 	{
 		if (tile == null)
 			return(false);
 
 		if( matchCountTotal < mMatchingTile.Length )
 		{
-			if( forceMatchTypeOfAward != 0 )
+			if( forceMatchTypeOfAward != Tile.MatchType.UNCLASSIFIED )
 			{
 				matchTypeOfAward = forceMatchTypeOfAward;
 			}
