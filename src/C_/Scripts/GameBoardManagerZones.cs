@@ -23,7 +23,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 
 // PRIVATE OR PROTECTED DATA MEMBERS
 
-	protected BoardZone[]				mZones = new BoardZone[3];
+	protected BoardZone[]				mZones = new BoardZone[(int)BoardZone.ZoneID.COUNT];
 	protected BoardZone					mZoneSelected;
 	protected BoardZone					mZoneSelectedPrevious;
 	protected Actor.Facing				mPreviousScrollFacing;
@@ -182,7 +182,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 			}
 		}
 
-		for (int zoneIndex = 0; zoneIndex < 3; zoneIndex++)
+		for (int zoneIndex = 0; zoneIndex < (int)BoardZone.ZoneID.COUNT; zoneIndex++)
 		{
 			BoardZone zone = GetZone((BoardZone.ZoneID)zoneIndex);
 			if (zone != null)
@@ -238,7 +238,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 
 	public void DeinitRemoveZonesForLevel()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)BoardZone.ZoneID.COUNT; i++)
 		{
 			if (mZones[i] != null)
 			{
@@ -367,7 +367,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 	// Returns the zone with the specified ID
 	public BoardZone GetZone( BoardZone.ZoneID zoneID )
 	{
-		if((int)zoneID < 3)
+		if((int)zoneID < (int)BoardZone.ZoneID.COUNT)
 			return mZones[(int)zoneID];
 
 		return null;
@@ -733,7 +733,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 		bool rval = false;
 
 		// Send to all zones
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)BoardZone.ZoneID.COUNT; i++)
 		{
 			BoardZone zone = GetZone((BoardZone.ZoneID)i);
 			if (zone != null)

@@ -57,7 +57,7 @@ public class HeroAbility : MonoBehaviour, ILbEventListener
 	public ParticleSystem			vfxPrefabAux;
 	public float							multiplierEffect;
 
-	public bool[]							activatedBy						 = new bool[17];
+	public bool[]							activatedBy						 = new bool[(int)Tile.MatchType.COUNT];
 	public EquipType					mEquipType						 = EquipType.Never;
 	public GameObject					ModelPrefab;
 
