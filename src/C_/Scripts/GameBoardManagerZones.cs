@@ -595,8 +595,7 @@ public class BoardManagerZones : MonoBehaviour, ILbEventListener
 		BoardZone zone = GetZone (zoneID);
 		if (zone != null)
 		{
-			Actor actor = zone.GetActor(type);
-			return actor;
+			return zone.GetActor(type);
 		}
 		return null;
 	}

@@ -542,14 +542,12 @@ public class Actor
 
     public Vector3 PositionNormalizeZ(Vector3 position)
 	{
-		Vector3 newPos = new Vector3(position.x, position.y, 0);
-		return newPos;
+		return new Vector3(position.x, position.y, 0);
     }
 
     public Vector3 LocalPositionNormalizeZ(Vector3 position)
 	{
-		Vector3 newPos = new Vector3(position.x, position.y, -75.0f);
-		return newPos;
+		return new Vector3(position.x, position.y, -75.0f);
 	}
     
     public void SetPosition(Vector3 pos)

@@ -374,8 +374,7 @@ public class GameCollectionVFX : MonoBehaviour, ILbEventListener
 
 	public ParticleSystem GetComboLineBombVFX()
 	{
-		ParticleSystem vfxPrefab = FindTileVFXPrefab(TileEffect.Explosion, Tile.Type.ComboLineBomb, Tile.MatchType.UNCLASSIFIED, GroupFilter.UNCLASSIFIED);
-		return vfxPrefab;
+		return FindTileVFXPrefab(TileEffect.Explosion, Tile.Type.ComboLineBomb, Tile.MatchType.UNCLASSIFIED, GroupFilter.UNCLASSIFIED);
 	}
 
 	public void AttachComboLineBombVFX(Tile tile, Tile.MotionType motion)
