@@ -202,7 +202,7 @@ public class Actor
     public GridTile pathGridNodeCurrent
     {
         get { return mCurrentGridPathNode; }
-        set { mCurrentGridPathNode = value as GridTile; }
+        set { mCurrentGridPathNode = value; }
     }
 
     public GridTile pathGridNodeNext
@@ -431,7 +431,7 @@ public class Actor
             return true;
         if(mActorMatchType == Tile.MatchType.Matches_NONE)
             return false;
-        return LbUtil.INRANGE((int)mActorMatchType, 2, 11);
+        return LbUtil.INRANGE((int)mActorMatchType, (int)Tile.MatchType.Matches_A, (int)Tile.MatchType.Matches_J);
     }
 
     public bool IsIndirectlyMatchable()
@@ -542,14 +542,12 @@ public class Actor
 
     public Vector3 PositionNormalizeZ(Vector3 position)
 	{
-		Vector3 newPos = new Vector3(position.x, position.y, 0);
-		return newPos;
+		return new Vector3(position.x, position.y, 0);
     }
 
     public Vector3 LocalPositionNormalizeZ(Vector3 position)
 	{
-		Vector3 newPos = new Vector3(position.x, position.y, -75.0f);
-		return newPos;
+		return new Vector3(position.x, position.y, -75.0f);
 	}
     
     public void SetPosition(Vector3 pos)
